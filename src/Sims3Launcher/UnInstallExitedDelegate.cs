@@ -1,0 +1,7 @@
+namespace Sims3Launcher
+{
+	/// <summary>
+	/// Parameterless callback for when uninstall ends.
+	/// </summary>
+	public delegate void UnInstallExitedDelegate();
+}
