@@ -182,6 +182,33 @@ namespace Sims3Launcher
 
         public bool Open(string filePath, AccessMode mode, ref XmlDocument document)
         {
+            if (string.IsNullOrEmpty(filePath))
+            {
+                return false;
+            }
+
+            mFilePath = filePath;
+            mAccessMode = mode;
+
+            if (AccessMode.kReadAccess == mode)
+            {
+                if (!ParseArchiveFile(filePath, ref document))
+                {
+                    Close();
+                    return false;
+                }
+
+                return true;
+            }
+            else if (AccessMode.kWriteAccess == mode)
+            {
+                // Entries are written to the temp data file until GenerateArchiveFile, and their
+                // offsets count from its start.
+                mDataOffset = 0;
+                return mTempFile.Init();
+            }
+
+            mAccessMode = AccessMode.kNoAccess;
             return false;
         }
 
@@ -201,7 +228,57 @@ namespace Sims3Launcher
 
         private bool ParseArchiveFile(string filePath, ref XmlDocument document)
         {
-            return false;
+            try
+            {
+                mReadFileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+
+                // The reader is not closed, since closing it would close mReadFileStream too.
+                BinaryReader reader = new BinaryReader(mReadFileStream);
+
+                if (kSigLength != reader.ReadUInt32())
+                {
+                    return false;
+                }
+
+                byte[] sig = reader.ReadBytes((int)kSigLength);
+                if (sig.Length != kSigLength)
+                {
+                    return false;
+                }
+
+                for (int i = 0; i < kSigLength; i++)
+                {
+                    if (kSignature[i] != sig[i])
+                    {
+                        return false;
+                    }
+                }
+
+                byte majVer = reader.ReadByte();
+                byte minVer = reader.ReadByte();
+
+                uint manifestLength = reader.ReadUInt32();
+                byte[] manifest = reader.ReadBytes((int)manifestLength);
+                if (manifest.Length != manifestLength)
+                {
+                    return false;
+                }
+
+                // Version 1.0 has 2 more bytes before the data, as DownloadManager reads it.
+                if ((1 == majVer) && (0 == minVer))
+                {
+                    reader.ReadUInt16();
+                }
+
+                mDataOffset = mReadFileStream.Position;
+                mbParsed = ParseManifestStream(new MemoryStream(manifest), ref document);
+            }
+            catch (Exception)
+            {
+                mbParsed = false;
+            }
+
+            return mbParsed;
         }
 
         private bool ParseManifestString(string manifest)
@@ -465,7 +542,44 @@ namespace Sims3Launcher
 
         public bool GenerateArchiveFile(string filePath)
         {
-            return false;
+            if ((AccessMode.kWriteAccess != mAccessMode) || string.IsNullOrEmpty(filePath))
+            {
+                return false;
+            }
+
+            byte[] manifest = GenerateXmlHeader();
+            if (null == manifest)
+            {
+                return false;
+            }
+
+            try
+            {
+                using (FileStream outStream = new FileStream(filePath, FileMode.Create, FileAccess.Write))
+                {
+                    BinaryWriter writer = new BinaryWriter(outStream);
+
+                    writer.Write(kSigLength);
+                    writer.Write(kSignature);
+                    writer.Write(kMajorVersion);
+                    writer.Write(kMinorVersion);
+                    writer.Write((uint)manifest.Length);
+                    writer.Write(manifest);
+                    writer.Flush();
+
+                    // The entries' data follows the manifest as it lies in the temp data file, so
+                    // the entry offsets stay relative to the start of the data.
+                    Stream data = mTempFile.DataStream;
+                    data.Position = 0;
+                    data.CopyTo(outStream);
+                }
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+
+            return true;
         }
 
         private void GenerateFileEntryXml(FileEntry entry, XmlWriter writer)
@@ -621,9 +735,7 @@ namespace Sims3Launcher
                 writer.WriteEndDocument();
                 writer.Flush();
 
-                // GetBuffer returns the whole internal buffer, which can be longer than the bytes
-                // written, so the tail past stream.Length may hold zero padding.
-                retVal = stream.GetBuffer();
+                retVal = stream.ToArray();
             }
             catch (Exception)
             {
@@ -678,17 +790,71 @@ namespace Sims3Launcher
 
         public bool AddThumbnail(string filePath, string guid)
         {
-            return false;
+            // Thumbnails are PNG images.
+            if (!AddFile(filePath, guid, ContentType.kScreenShotImage))
+            {
+                return false;
+            }
+
+            mEntries[mEntries.Count - 1].IsThumbnail = true;
+            return true;
         }
 
         public bool AddFile(string filePath, string guid, ContentType entryType, Metadata metadata)
         {
-            return false;
+            if ((AccessMode.kWriteAccess != mAccessMode) || string.IsNullOrEmpty(guid) || !File.Exists(filePath))
+            {
+                return false;
+            }
+
+            try
+            {
+                Stream data = mTempFile.DataStream;
+                data.Seek(0, SeekOrigin.End);
+
+                var entry = new FileEntry();
+
+                entry.FileName = Path.GetFileName(filePath);
+                entry.PackageId = guid;
+                entry.Type = entryType;
+                entry.Offset = data.Position;
+
+                if (null != metadata)
+                {
+                    entry.Metadata = metadata;
+                }
+
+                using (FileStream inStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    const int BUFSIZE = 0x4000;
+                    byte[] buf = new byte[BUFSIZE];
+
+                    long bytesLeft = inStream.Length;
+                    entry.FileSize = bytesLeft;
+
+                    int read = 0;
+                    while ((0 < bytesLeft) && (0 < (read = inStream.Read(buf, 0, BUFSIZE))))
+                    {
+                        bytesLeft -= read;
+                        // The CRC is finalized with the last block of the file.
+                        entry.CRC = CalculateCRC64(buf, read, entry.CRC, (0 == bytesLeft));
+                        data.Write(buf, 0, read);
+                    }
+                }
+
+                mEntries.Add(entry);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+
+            return true;
         }
 
         public bool AddFile(string filePath, string guid, ContentType entryType)
         {
-            return false;
+            return AddFile(filePath, guid, entryType, new Metadata());
         }
 
         private FileEntry GetFileEntryFromIndex(int index)
