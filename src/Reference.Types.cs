@@ -1,8 +1,3 @@
-using System;
-using System.ComponentModel;
-using System.Web.Services.Protocols;
-using System.Xml.Serialization;
-
 /// <summary>
 /// Data types of the exchange web service and the results of its asynchronous calls. The types
 /// carry the members the launcher reads or sends; they are serialized in the service namespace.
@@ -128,7 +123,6 @@ public partial class getUploadServiceUrlResponse {
 /// <summary>
 /// Holds the results of an asynchronous call; each call's event args read their own result from it.
 /// </summary>
-[System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.42")]
 public class ServiceCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
     
     private object[] results;

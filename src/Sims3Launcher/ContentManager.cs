@@ -100,8 +100,7 @@ namespace Sims3Launcher
         private static extern bool ContentManager_CreateArchiveFromPackage([In, MarshalAs(UnmanagedType.LPWStr)] string packagePath, [In, MarshalAs(UnmanagedType.LPWStr)] string archivePath);
 
         /// <summary>
-        /// The out parameters are declared here as imports, exports and tel. GetUserDataPath passes
-        /// its arguments in the order exports, imports, tel.
+        /// The out parameters are imports, exports and tel, in that order.
         /// </summary>
         [DllImport("TSLHost.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.LPWStr)]
@@ -132,12 +131,11 @@ namespace Sims3Launcher
         public static extern void ContentManager_SetInstalledWorldFilesPath([In, MarshalAs(UnmanagedType.LPWStr)] string worldPath);
 
         /// <summary>
-        /// The thumbnail comes back as a SAFEARRAY of bytes, which the marshaler converts into a
-        /// managed byte[].
+        /// The thumbnail comes back as a native buffer of size bytes, which Utility.TakeNativeBytes
+        /// copies into a managed byte[] and frees.
         /// </summary>
         [DllImport("TSLHost.dll", CallingConvention = CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_UI1)]
-        private static extern byte[] ContentManager_LoadDefaultThumbnailForInstalledContent([In, MarshalAs(UnmanagedType.LPWStr)] string packageId);
+        private static extern IntPtr ContentManager_LoadDefaultThumbnailForInstalledContent([In, MarshalAs(UnmanagedType.LPWStr)] string packageId, out int size);
 
         /// <summary>
         /// These functions return BSTRs. The marshaler copies each into a managed string and frees
@@ -176,8 +174,7 @@ namespace Sims3Launcher
 
 
         [DllImport("TSLHost.dll", CallingConvention=CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_UI1)]
-        private static extern byte[] ContentManager_GetDefaultThumbnail(IntPtr archiveHandle);
+        private static extern IntPtr ContentManager_GetDefaultThumbnail(IntPtr archiveHandle, out int size);
 
         [DllImport("TSLHost.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
@@ -514,7 +511,8 @@ namespace Sims3Launcher
         /// <param name="archiveHandle"></param>
         public byte[] LoadThumbnail(IntPtr archiveHandle)
         {
-            return ContentManager_GetDefaultThumbnail(archiveHandle);
+            int size;
+            return Utility.TakeNativeBytes(ContentManager_GetDefaultThumbnail(archiveHandle, out size), size);
         }
 
         /// <summary>
@@ -1445,12 +1443,12 @@ namespace Sims3Launcher
         /// This wraps the native out parameters so callers can pass ref strings. It returns the
         /// native user data path.
         /// </summary>
-        private string GetUserDataPath(ref string exportsFolder, ref string importsFolder, ref string teleFileName)
+        internal string GetUserDataPath(ref string exportsFolder, ref string importsFolder, ref string teleFileName)
         {
             string exportsDir = null;
             string importsDir = null;
             string telName = null;
-            string result = GetUserDataPath_Wrap(out exportsDir, out importsDir, out telName);
+            string result = GetUserDataPath_Wrap(out importsDir, out exportsDir, out telName);
             exportsFolder = exportsDir;
             importsFolder = importsDir;
             teleFileName = telName;
@@ -1478,7 +1476,8 @@ namespace Sims3Launcher
         public byte[] LoadThumbnailForInstalledContent(string packageId)
         {
             // The bytes are full size. GenerateResizedThumbnail can be used to shrink them.
-            return ContentManager_LoadDefaultThumbnailForInstalledContent(packageId);
+            int size;
+            return Utility.TakeNativeBytes(ContentManager_LoadDefaultThumbnailForInstalledContent(packageId, out size), size);
         }
         
         /// <summary>

@@ -7,6 +7,10 @@ namespace Sims3Launcher
     public enum ContentType : uint
     {
         kUnknown = 0,
+        /// <summary>
+        /// The "All" filter. It equals kUnknown, which the All tabs pass.
+        /// </summary>
+        kAll = kUnknown,
         kObject = Sims3.ResourceTypes.kCTProductExportResourceID,
         kSim = Sims3.ResourceTypes.kSimExportResourceID,
         kHousehold = Sims3.ResourceTypes.kHouseholdExportResourceID,

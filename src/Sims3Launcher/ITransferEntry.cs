@@ -29,7 +29,8 @@ namespace Sims3Launcher
 		kAdded = 1,
 		kRemoved,
 		kUpdated,
-		kAddedFromWatcher
+		kAddedFromWatcher,
+		kUpdating
 	}
 
 	public enum TransferState : short
@@ -51,7 +52,8 @@ namespace Sims3Launcher
 		kTransferError,
 		kInstallError,
 		kQueuedForUpload,
-		kQueuedForDownload
+		kQueuedForDownload,
+		kAwaitingMediaUpload
 	}
 
 	/// <summary>
@@ -77,7 +79,15 @@ namespace Sims3Launcher
 		kAlreadyInstalled = 0x10c,
 		kUnsupportedTypeDownload = 0x10d,
 		kAssetNotFound = 0x10e,
-		kAlreadyDownloaded = 0x10f
+		kAlreadyDownloaded = 0x10f,
+		kTransferInProgress = 0x110,
+		kUnknown = 0x111,
+		kInfoZipFailed = 0x112,
+		kDownloadNetworkError = 0x113,
+		kDownloadSecurityError = 0x114,
+		kDownloadServerError = 0x115,
+		kDownloadUnknownError = 0x116,
+		kFilesystemFull = 0x117
 	}
 
 	/// <summary>

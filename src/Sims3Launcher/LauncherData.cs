@@ -12,7 +12,7 @@ namespace Sims3Launcher
     /// </summary>
     public enum SoftwareUpdateMode : int
     {
-        kNever,
+        kDisabled,
         kPrompt,
         kAlways
     }

@@ -305,7 +305,8 @@ namespace Sims3Launcher
             }
         }
         /// <summary>
-        /// Filled by VideoConverter_GetAVIInfo. The thumbnail arrives as a byte SAFEARRAY.
+        /// Filled by VideoConverter_GetAVIInfo. The thumbnail arrives as a native buffer of
+        /// mThumbnailSize bytes.
         /// </summary>
         [StructLayout(LayoutKind.Sequential)]
         public struct AVIInfo
@@ -313,9 +314,10 @@ namespace Sims3Launcher
             [System.ComponentModel.Browsable(false)]
             public float mVideoLength;
 
-            [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_UI1)]
             [System.ComponentModel.Browsable(false)]
-            public byte[] mThumbnailData;
+            public IntPtr mThumbnailData;
+            [System.ComponentModel.Browsable(false)]
+            public int mThumbnailSize;
         }
 
         #endregion Enums
@@ -1276,15 +1278,15 @@ namespace Sims3Launcher
         public static byte[] GetAVIThumbnail(string fileName)
         {
             AVIInfo aviInfo = new AVIInfo();
-            // The native call fills the AVI info, and the thumbnail comes back as a SAFEARRAY of
-            // bytes marshalled into a managed array. A false return gives null, so callers must
-            // handle a missing thumbnail.
+            // The native call fills the AVI info, and the thumbnail bytes are copied into a
+            // managed array. A false return gives null, so callers must handle a missing
+            // thumbnail.
             if (!VideoConverter_GetAVIInfo(fileName, ref aviInfo))
             {
                 Log.LogMessage("MediaManager", "Error Getting Info for AVI: " + fileName);
                 return null;
             }
-            return aviInfo.mThumbnailData;
+            return Utility.TakeNativeBytes(aviInfo.mThumbnailData, aviInfo.mThumbnailSize);
         }
 
         #endregion Static Member Functions

@@ -69,7 +69,8 @@ namespace Sims3Launcher
 
         [DllImport("TSLHost.dll", EntryPoint = "ContentManager_CalculateCRC64", CallingConvention = CallingConvention.Cdecl)]
         private static extern ulong ContentManager_CalculateCRC64(
-            [In, MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_UI1)] byte[] pData,
+            [In] byte[] pData,
+            int length,
             ulong initValue,
             [In, MarshalAs(UnmanagedType.I1)] bool bFinalize);
 
@@ -1204,11 +1205,11 @@ namespace Sims3Launcher
         private static ulong CalculateCRC64(byte[] dataBuffer, int numBytes, ulong initVal, bool bFinalize)
         {
             // Only the first numBytes are copied, so a partly filled read buffer can be passed in
-            // and is marshalled as a SafeArray of exactly that length.
+            // and is marshalled as an array of exactly that length.
             byte[] data = new byte[numBytes];
             Array.Copy(dataBuffer, data, numBytes);
 
-            return ContentManager_CalculateCRC64(data, initVal, bFinalize);
+            return ContentManager_CalculateCRC64(data, data.Length, initVal, bFinalize);
         }
 
         #endregion

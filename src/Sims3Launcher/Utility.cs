@@ -18,15 +18,14 @@ namespace Sims3Launcher
     {
         [Flags] private enum InternetGetConnectedStateFlags { INTERNET_CONNECTION_MODEM = 1, INTERNET_CONNECTION_LAN = 2, INTERNET_CONNECTION_PROXY = 4, INTERNET_CONNECTION_RAS_INSTALLED = 16, INTERNET_CONNECTION_OFFLINE = 32, INTERNET_CONNECTION_CONFIGURED = 64 }
         /// <summary>
-        /// The byte array is marshalled as a whole SAFEARRAY and has no length parameter, so the
-        /// native side always sees the entire array.
+        /// The native side reads length bytes of the array.
         /// </summary>
-        [DllImport( "TSLHost.dll", CallingConvention = CallingConvention.Cdecl )] private static extern ulong ContentManager_CalculateCRC64( [In, MarshalAs( UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_UI1 )] byte[] pData, ulong initValue, [In, MarshalAs( UnmanagedType.I1 )] bool bFinalize );
+        [DllImport( "TSLHost.dll", CallingConvention = CallingConvention.Cdecl )] private static extern ulong ContentManager_CalculateCRC64( [In] byte[] pData, int length, ulong initValue, [In, MarshalAs( UnmanagedType.I1 )] bool bFinalize );
         /// <summary>
         /// Marshalled In/Out, so whatever the native side writes into the array is copied back into
         /// the caller's buffer.
         /// </summary>
-        [DllImport( "TSLHost.dll", CallingConvention = CallingConvention.Cdecl )][return: MarshalAs( UnmanagedType.I1 )] private static extern bool ContentManager_TransformHeaderData( [In, Out, MarshalAs( UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_UI1 )] byte[] pData );
+        [DllImport( "TSLHost.dll", CallingConvention = CallingConvention.Cdecl )][return: MarshalAs( UnmanagedType.I1 )] private static extern bool ContentManager_TransformHeaderData( [In, Out] byte[] pData, int length );
         [DllImport( "wininet.dll", SetLastError = true )][return: MarshalAs( UnmanagedType.Bool )] private static extern bool InternetGetConnectedState( out InternetGetConnectedStateFlags Description, int ReservedValue );
 
         /// <summary>
@@ -272,12 +271,26 @@ namespace Sims3Launcher
                 dataToSend[i] = dataBuffer[i];
             }
 
-            return ContentManager_CalculateCRC64( dataToSend, initVal, bFinalize );
+            return ContentManager_CalculateCRC64( dataToSend, dataToSend.Length, initVal, bFinalize );
         }
 
         public static bool TransformPackageHeader( byte[] headerDataBuffer )
         {
-            return ContentManager_TransformHeaderData( headerDataBuffer );
+            return ContentManager_TransformHeaderData( headerDataBuffer, headerDataBuffer.Length );
+        }
+
+        // for Unmanaged call: copies size bytes of a buffer the native side allocated, then frees it
+        public static byte[] TakeNativeBytes( IntPtr data, int size )
+        {
+            if ( IntPtr.Zero == data )
+            {
+                return null;
+            }
+
+            byte[] bytes = new byte[size];
+            Marshal.Copy( data, bytes, 0, size );
+            Marshal.FreeCoTaskMem( data );
+            return bytes;
         }
 
         /// <summary>

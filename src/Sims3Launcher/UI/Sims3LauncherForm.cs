@@ -513,7 +513,7 @@ namespace Sims3Launcher.UI
             }
             else if (bLaunchedFromGame)
             {
-                SelectPanel(PanelIndices.kMainPanel);
+                SelectPanel(PanelIndices.kUploadPanel);
             }
             else
             {

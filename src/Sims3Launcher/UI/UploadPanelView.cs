@@ -11,6 +11,7 @@ namespace Sims3Launcher.UI
     using Sims3Launcher.Util;
     using Sims3Launcher.UI.Controls;
     using Sims3Launcher.DownloadContent;
+    using HelpProvider = Sims3Launcher.HelpProvider;
 
     public partial class UploadPanelView : UserControl
     {

@@ -356,7 +356,7 @@ namespace Sims3Launcher.UI.Controls
 
             // A failed check leaves the item enabled with an attention icon, so this is a warning
             // rather than a block.
-            if( mTransferItem.EPExportModeCheckPassed == false )
+            if( mTransferItem.EPDependencyCheckPassed == false )
             {
                 mTransferItem.DisplayProgressBar = false;
                 mTransferItem.StatusText = Strings.kWarn_VerifyEPDependenciesFail;

@@ -16,7 +16,7 @@ namespace Sims3Launcher.UI.Controls
 			this.DoubleBuffered = AppManager.UseDoubleBuffering;
 
 			AppManager.Instance.SetAmbientFont(this);
-			Utils.SetMaskForCheckBox(mCheckBox);
+			Utils.SetMaskForSmallCheckBox(mCheckBox);
 		}
 
 		/// <summary>

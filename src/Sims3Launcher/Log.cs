@@ -1,0 +1,43 @@
+using System;
+
+namespace Sims3Launcher
+{
+    /// <summary>
+    /// The launcher's one log, shared by every class. Messages are dropped until AppManager sets
+    /// LogFilePath (see AppLogger). The tag overloads write "tag: message".
+    /// </summary>
+    internal static class Log
+    {
+        private static readonly AppLogger sLogger = new AppLogger();
+
+        internal static string LogFilePath
+        {
+            set { sLogger.LogFilePath = value; }
+        }
+
+        public static void LogMessage(string message)
+        {
+            sLogger.LogMessage(message);
+        }
+
+        public static void LogMessage(string message, Exception ex)
+        {
+            sLogger.LogMessage(message, ex);
+        }
+
+        public static void LogMessage(string message, params object[] args)
+        {
+            sLogger.LogMessage(message, args);
+        }
+
+        public static void LogMessage(string tag, string message)
+        {
+            sLogger.LogMessage(tag + ": " + message);
+        }
+
+        public static void LogMessage(string tag, string message, Exception ex)
+        {
+            sLogger.LogMessage(tag + ": " + message, ex);
+        }
+    }
+}
