@@ -27,7 +27,8 @@ namespace Sims3Launcher
         const string kContentPanelHelp = "ContentPanelHelp";
 
         /// <summary>
-        /// Process.Start with a file path opens it in the shell's associated program. Returns false
+        /// Explorer opens the page in the shell's associated program (Mono's own shell open starts
+        /// no program for a document, so the page goes to explorer.exe by name). Returns false
         /// for a null or empty path.
         /// </summary>
         private static bool OpenHTMLPage(string pagePath)
@@ -37,7 +38,7 @@ namespace Sims3Launcher
                 bool openSucceeded = true;
                 try
                 {
-                    Process.Start(pagePath);
+                    Process.Start("explorer.exe", "\"" + pagePath + "\"");
                 }
                 catch (System.ComponentModel.Win32Exception e)
                 {

@@ -232,6 +232,7 @@ namespace Sims3Launcher.UI
 
             if (!String.IsNullOrEmpty(mRequestedPackageToInstall))
             {
+                Application.DoEvents();
                 List<string> files = new List<string>();
                 files.Add(mRequestedPackageToInstall);
                 RequestInstallation(files);
@@ -397,8 +398,21 @@ namespace Sims3Launcher.UI
         #endregion
 
         #region Public Methods
+        /// <summary>
+        /// Until the downloads scan has completed the request waits in mRequestedPackageToInstall,
+        /// and OnDownloadsScanCompleted issues it.
+        /// </summary>
         public void RequestPackageInstall(string packageFilePath)
         {
+            if (!mbInitialized || ContentMan.DownloadScanInProgress)
+            {
+                mRequestedPackageToInstall = packageFilePath;
+                return;
+            }
+
+            List<string> files = new List<string>();
+            files.Add(packageFilePath);
+            RequestInstallation(files);
         }
         #endregion Public Methods
 

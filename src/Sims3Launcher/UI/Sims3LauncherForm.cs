@@ -701,6 +701,15 @@ namespace Sims3Launcher.UI
 
         void InstallInputFile()
         {
+            string inputFile = mAppManager.InputFile;
+            if (String.IsNullOrEmpty(inputFile))
+            {
+                return;
+            }
+
+            mAppManager.InputFile = string.Empty;
+            DoDownload();
+            mDownloadPanelView.RequestPackageInstall(inputFile);
         }
 
         void OnGameStarted()
