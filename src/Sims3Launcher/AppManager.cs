@@ -68,6 +68,7 @@ namespace Sims3Launcher
         private string mUserDataPath;
         private string mInputFile = string.Empty;
         private bool mbCompatibilityMode;
+        private bool mbUpdatePromptPending;
         private bool mbRunning;
         private bool mbDisposed;
         #endregion
@@ -210,6 +211,7 @@ namespace Sims3Launcher
             if (null != patchMan && !mbCompatibilityMode && SoftwareUpdateMode.kPrompt == AppSettings.Instance.UpdateMode
                 && (patchMan.IsConnected() || patchMan.Connect()))
             {
+                mbUpdatePromptPending = true;
                 patchMan.RefreshAvailableUpdates();
             }
         }
@@ -293,12 +295,14 @@ namespace Sims3Launcher
 
                 if (DownloadType.kUnspecified != cmd.DlType)
                 {
+                    // The panel is shown first, so it is listening when a refused download's
+                    // error comes.
+                    mMainForm.DoDownload();
                     TransferResult res = DownloadManager.Instance.QueueForDownload(cmd.DownloadId, cmd.DlType, cmd.StoreToken);
                     if (TransferResultCode.kSuccess != res.errorCode)
                     {
                         Log.LogMessage("AppManager", "Download " + cmd.DownloadId + " not queued: " + res.errorCode);
                     }
-                    mMainForm.DoDownload();
                 }
 
                 if (!string.IsNullOrEmpty(cmd.InputFile))
@@ -368,7 +372,7 @@ namespace Sims3Launcher
 
         /// <summary>
         /// May come off the UI thread. Lights the Updates button when patches are listed and lets
-        /// the form offer a game client update.
+        /// the form offer a game client update found by the start-up refresh only.
         /// </summary>
         private void OnPatchListChanged(object sender, PatchListChangeEventArgs args)
         {
@@ -376,7 +380,11 @@ namespace Sims3Launcher
             {
                 mMainForm.BeginInvoke(mMainForm.mNewDataFoundCallback, DataType.kPatches);
             }
-            Utils.Forms.InvokeMethod(mMainForm, "PatchListChanges_AsyncCallback", args);
+            if (mbUpdatePromptPending)
+            {
+                mbUpdatePromptPending = false;
+                Utils.Forms.InvokeMethod(mMainForm, "PatchListChanges_AsyncCallback", args);
+            }
         }
         #endregion
 

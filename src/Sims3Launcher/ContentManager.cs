@@ -1499,6 +1499,14 @@ namespace Sims3Launcher
                 if (item.XferType == TransferType.kDownload && OnDownloadItemUpdate != null)
                 {
                     item.XferState = TransferState.kTransferError;
+                    // A download refused before it started has no row yet: it joins the current
+                    // downloads, so its row shows the error and the panel's Delete removes it.
+                    DownloadItem dlItem = item as DownloadItem;
+                    if (!mCurrentDownloadsList.Contains(dlItem))
+                    {
+                        mCurrentDownloadsList.Add(dlItem);
+                        OnDownloadItemUpdate(dlItem, new ItemUpdateEventArgs(UpdateEventType.kAdded));
+                    }
                     OnDownloadItemUpdate(item, new ItemUpdateEventArgs(UpdateEventType.kUpdated));
                 }
                 return;

@@ -517,7 +517,7 @@ namespace Sims3Launcher
                     {
                         res.errorCode = TransferResultCode.kAssetNotFound;
                         if (OnTransferUpdate != null)
-                            OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem));
+                            OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem, res.errorCode, null));
                         return res;
                     }
                     manifestXml = r.manifestXml;
@@ -537,7 +537,7 @@ namespace Sims3Launcher
                     {
                         res.errorCode = TransferResultCode.kAssetNotFound;
                         if (OnTransferUpdate != null)
-                            OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem));
+                            OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem, res.errorCode, null));
                         return res;
                     }
                     DownloadManifestResponse r = mSims3Exchange.getDownloadManifest(assetId, true);
@@ -545,7 +545,7 @@ namespace Sims3Launcher
                     {
                         res.errorCode = TransferResultCode.kAssetNotFound;
                         if (OnTransferUpdate != null)
-                            OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem));
+                            OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem, res.errorCode, null));
                         return res;
                     }
                     manifestXml = r.manifestXml;
@@ -558,7 +558,7 @@ namespace Sims3Launcher
                 {
                     res.errorCode = TransferResultCode.kServerError;
                     if (OnTransferUpdate != null)
-                        OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem));
+                        OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem, res.errorCode, null));
                     return res;
                 }
 
@@ -603,15 +603,15 @@ namespace Sims3Launcher
                     res.errorCode = TransferResultCode.kServerError;
                 else if (ee.IsClientError)
                     res.errorCode = TransferResultCode.kClientError;
-
-                res.errorCode = TransferResultCode.kNetworkError;
+                else
+                    res.errorCode = TransferResultCode.kNetworkError;
                 if (OnTransferUpdate != null)
                     OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem, res.errorCode, ee));
             }
             catch (Exception)
             {
                  if (OnTransferUpdate != null)
-                    OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem));
+                    OnTransferUpdate(this, new TransferEventArgs(TransferEventType.kError, dlItem, res.errorCode, null));
             }
             return res;
         }

@@ -15,6 +15,20 @@ namespace Sims3Launcher
         public ExchangeError ResultMessage;
         public string Url = string.Empty;
         public string[] PackageIds;
+
+        /// <summary>
+        /// Queue items are equal when their items are (ContentItemBase compares by Key).
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            UploadQueueItem other = obj as UploadQueueItem;
+            return (null != other && object.Equals(Item, other.Item));
+        }
+
+        public override int GetHashCode()
+        {
+            return (null != Item) ? Item.GetHashCode() : 0;
+        }
     }
 
     /// <summary>

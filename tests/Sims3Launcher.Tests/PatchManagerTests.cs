@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using Sims3Launcher;
+using Sims3Launcher.UI;
+using Sims3Launcher.UI.Controls;
 using Xunit;
 
 namespace Sims3Launcher.Tests
@@ -75,6 +80,85 @@ namespace Sims3Launcher.Tests
             string[] installed = File.ReadAllLines(Path.Combine(mDir, "installed.txt"));
             Assert.Equal("\"/opt/my game/L.exe\"\tGame Update 2\tPack Fix", installed[0]);
             Assert.Equal("\"/opt/my game/L.exe\"\tGame Update 2", installed[1]);
+        }
+
+        [Fact]
+        public void ThePatchListReachesThePanel()
+        {
+            if (null == AppManager.Instance)
+            {
+                new AppManager(); // the rows take the launcher's font
+            }
+
+            using (Form form = new Form())
+            {
+                UpdatesPanelView panel = new UpdatesPanelView();
+                typeof(UpdatesPanelView).GetField("mPatchMan", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, mPatchMan);
+                mPatchMan.OnPatchListChanged += panel.PatchListChanged;
+                form.Controls.Add(panel);
+                form.CreateControl();
+
+                panel.Refresh();
+                Control list = panel.Controls.Find("mPatchLayoutPanel", true)[0];
+                for (int i = 0; i < 400 && list.Controls.OfType<BaseUpdateControl>().Count() < 2; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+                BaseUpdateControl[] rows = list.Controls.OfType<BaseUpdateControl>().ToArray();
+                Assert.Equal(2, rows.Length);
+
+                // A click shows the row's description (Mono's browser has no engine to show it in).
+                Assert.Equal("http://127.0.0.1:8090/fix.html", ((SoftwareUpdateData)rows[1].Tag).description);
+
+                TSLBaseButtonControl updateNow = (TSLBaseButtonControl)panel.Controls.Find("mBtnUpdateNow", true)[0];
+                Assert.False(updateNow.Enabled);
+                rows[0].Controls.OfType<CheckBox>().Single().Checked = true;
+                Assert.True(updateNow.Enabled);
+            }
+        }
+
+        [Theory]
+        [InlineData(true, SoftwareUpdateMode.kPrompt, 1)]
+        [InlineData(false, SoftwareUpdateMode.kPrompt, 0)]
+        [InlineData(true, SoftwareUpdateMode.kDisabled, 0)]
+        public void OnlyAClientUpdateInPromptModeIsOffered(bool bClientUpdate, SoftwareUpdateMode mode, int prompts)
+        {
+            Assert.True(mPatchMan.Connect());
+            Refresh();
+
+            FieldInfo listField = typeof(PatchManager).GetField("mPatchList", BindingFlags.Instance | BindingFlags.NonPublic);
+            object list = listField.GetValue(PatchManager.Instance);
+            SoftwareUpdateMode before = AppSettings.Instance.UpdateMode;
+            int shown = 0;
+            System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer();
+            answer.Interval = 50;
+            answer.Tick += delegate
+            {
+                foreach (ModalDialog dialog in Application.OpenForms.OfType<ModalDialog>().ToArray())
+                {
+                    shown++;
+                    dialog.DialogResult = DialogResult.Cancel;
+                }
+            };
+            try
+            {
+                listField.SetValue(PatchManager.Instance, mPatchMan.PatchList);
+                AppSettings.Instance.UpdateMode = mode;
+                answer.Start();
+                using (Sims3LauncherForm form = new Sims3LauncherForm())
+                {
+                    form.PatchListChanges_AsyncCallback(new PatchListChangeEventArgs(bClientUpdate, 0));
+                }
+            }
+            finally
+            {
+                answer.Dispose();
+                listField.SetValue(PatchManager.Instance, list);
+                AppSettings.Instance.UpdateMode = before;
+            }
+
+            Assert.Equal(prompts, shown);
         }
 
         [Fact]

@@ -232,6 +232,7 @@ namespace Sims3Launcher.UI
 
             if (!String.IsNullOrEmpty(mRequestedPackageToInstall))
             {
+                // Paints the rows just listed before the install's dialogs take the message loop.
                 Application.DoEvents();
                 List<string> files = new List<string>();
                 files.Add(mRequestedPackageToInstall);

@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Sims3Launcher.Localization;
+using Sims3Launcher.UI;
+using Sims3Launcher.UI.Controls;
+using Xunit;
+
+namespace Sims3Launcher.Tests
+{
+    /// <summary>
+    /// The launcher, started once as a user starts it, running its message loop on its own thread.
+    /// </summary>
+    public sealed class LauncherFixture : IDisposable
+    {
+        public Sims3LauncherForm Form;
+        private readonly Thread mThread;
+
+        public LauncherFixture()
+        {
+            ManualResetEvent shown = new ManualResetEvent(false);
+            mThread = new Thread(delegate ()
+            {
+                AppManager app = new AppManager();
+                app.Init(new string[0]);
+                Form = (Sims3LauncherForm)Control.FromHandle(app.GetMainWindowHandle());
+                Form.Shown += delegate { shown.Set(); };
+                app.Run();
+            });
+            mThread.SetApartmentState(ApartmentState.STA);
+            mThread.Start();
+            Assert.True(shown.WaitOne(60000));
+        }
+
+        public T OnUI<T>(Func<T> func)
+        {
+            return (T)Form.Invoke(func);
+        }
+
+        /// <summary>
+        /// Waits until the condition, read on the UI thread, holds.
+        /// </summary>
+        public void WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 300 && !OnUI(condition); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.True(OnUI(condition));
+        }
+
+        /// <summary>
+        /// Waits for the launcher's message box, answers it and returns its message.
+        /// </summary>
+        public string Answer(DialogResult answer)
+        {
+            Func<ModalDialog> find = () => Application.OpenForms.OfType<ModalDialog>().FirstOrDefault();
+            WaitFor(() => find() != null);
+            return OnUI(() => { ModalDialog dialog = find(); dialog.DialogResult = answer; return dialog.Controls[0].Text; });
+        }
+
+        /// <summary>
+        /// Clicks a control as the mouse does, after the current message, so that the dialogs it
+        /// opens do not hold up the test.
+        /// </summary>
+        public void Click(string name)
+        {
+            Form.BeginInvoke(new MethodInvoker(delegate ()
+            {
+                Control control = Form.Controls.Find(name, true)[0];
+                foreach (string handler in new string[] { "OnClick", "OnMouseClick" })
+                {
+                    typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                }
+            }));
+        }
+
+        public List<T> Rows<T>() where T : Control
+        {
+            return OnUI(() => Form.Controls.Find("mPanelsViewPanel", true)[0].Controls.OfType<Control>()
+                .Where(panel => panel.Visible).SelectMany(panel => Descendants(panel).OfType<T>()).ToList());
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent)
+        {
+            return parent.Controls.OfType<Control>().SelectMany(child => new Control[] { child }.Concat(Descendants(child)));
+        }
+
+        public void Dispose()
+        {
+            Form.BeginInvoke(new MethodInvoker(AppManager.Instance.ExitApp));
+            mThread.Join(60000);
+        }
+    }
+
+    [CollectionDefinition("Launcher")]
+    public class LauncherCollection : ICollectionFixture<LauncherFixture>
+    {
+    }
+
+    [Collection("Launcher")]
+    public class PanelsTests
+    {
+        private readonly LauncherFixture mLauncher;
+
+        public PanelsTests(LauncherFixture launcher)
+        {
+            mLauncher = launcher;
+        }
+
+        private static string WritePack(string name, ContentType type)
+        {
+            string png = Path.GetTempFileName();
+            using (Bitmap bitmap = new Bitmap(8, 8))
+            {
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            string path = Path.Combine(ContentManager.Instance.ImportsFolder, name + ".Sims3Pack");
+            Sims3Pack pack = new Sims3Pack();
+            Assert.True(pack.Open(path, Sims3Pack.AccessMode.kWriteAccess));
+            pack.DisplayName = name;
+            pack.ExportType = type;
+            Assert.True(pack.AddFile(png, Guid.NewGuid().ToString(), type));
+            Assert.True(pack.AddThumbnail(png, Guid.NewGuid().ToString()));
+            Assert.True(pack.GenerateArchiveFile());
+            pack.Close();
+            return path;
+        }
+
+        private List<string> DownloadRows()
+        {
+            return mLauncher.OnUI(() => mLauncher.Rows<BaseTransferControl>().Where(row => row.Visible && row.TransferItem != null)
+                .Select(row => row.TransferItem.ContentName + "|" + row.TransferItem.Type).ToList());
+        }
+
+        [Fact]
+        public void DownloadsPanelListsThePacksOfItsFolderAndOnesAddedLater()
+        {
+            string chair = WritePack("Test Chair", ContentType.kObject);
+            string house = WritePack("Test House", ContentType.kLot);
+            string copy = Path.Combine(ContentManager.Instance.ImportsFolder, "Copied Chair.Sims3Pack");
+            try
+            {
+                mLauncher.Click("mContentButton");
+                mLauncher.WaitFor(() => DownloadRows().Contains("Test House|kLot"));
+                Assert.Contains("Test Chair|kObject", DownloadRows());
+
+                // The folder is watched: a pack copied in while the launcher runs is listed too.
+                File.Copy(chair, copy);
+                mLauncher.WaitFor(() => DownloadRows().Count(row => row == "Test Chair|kObject") == 2);
+            }
+            finally
+            {
+                File.Delete(chair);
+                File.Delete(house);
+                File.Delete(copy);
+            }
+        }
+
+        [Fact]
+        public void PackGivenToTheLauncherIsInstalledThroughTheGameAndTheDiscCheckRefuses()
+        {
+            string pack = WritePack("Test Pattern", ContentType.kPattern);
+            try
+            {
+                // A command like a second start's: the launcher shows Downloads and asks the game
+                // to install the pack, and the game's launch stops at the disc check.
+                AppManager.Instance.AddCommandToQueue(new CommandMessageData(new string[] { pack }));
+                Assert.Equal(Strings.kError_DiscAuthenticationFailureNoDisc, mLauncher.Answer(DialogResult.OK));
+                Assert.True(mLauncher.OnUI(() => mLauncher.Form.Controls.Find("mContentButton", true)[0] is NavButtonControl button && button.Checked));
+            }
+            finally
+            {
+                File.Delete(pack);
+            }
+        }
+
+        [Fact]
+        public void InstalledPanelListsTheInstalledItemsAndUninstallStopsAtTheDiscCheck()
+        {
+            string cache = Path.Combine(ContentManager.Instance.DBCacheFolder, "installed.txt");
+            string kept = File.Exists(cache) ? File.ReadAllText(cache) : null;
+            File.WriteAllText(cache, "0x00000000000000A1\tobject\t0\t1\tTest Sofa\n0x00000000000000A2\tsim\t0\t1\tTest Sim\n");
+            try
+            {
+                // With the setting on, the panel's first showing warns about it first.
+                AppSettings.Instance.CustomContentDisabled = false;
+                ContentManager.Instance.RefreshInstalledContent();
+                mLauncher.Click("mContentManagerButton");
+                Func<List<BaseContentControl>> rows = () => mLauncher.Rows<BaseContentControl>().Where(row => row.Visible && row.ContentItem != null).ToList();
+                mLauncher.WaitFor(() => rows().Select(row => row.ContentItem.ContentName).Contains("Test Sim"));
+                Assert.Contains("Test Sofa", mLauncher.OnUI(() => rows().Select(row => row.ContentItem.ContentName).ToList()));
+
+                mLauncher.Click("mBtnSelectAll");
+                mLauncher.Click("mBtnUninstall");
+                Assert.Equal(Strings.kPrompt_ConfirmUninstall, mLauncher.Answer(DialogResult.OK));
+                Assert.Equal(Strings.kError_DiscAuthenticationFailureNoDisc, mLauncher.Answer(DialogResult.OK));
+            }
+            finally
+            {
+                if (kept == null)
+                {
+                    File.Delete(cache);
+                }
+                else
+                {
+                    File.WriteAllText(cache, kept);
+                }
+                ContentManager.Instance.RefreshInstalledContent();
+            }
+        }
+
+        [Fact]
+        public void TabsFilterByContentType()
+        {
+            // The All tab passes kUnknown; households and CAS parts go under Sims, room and
+            // save-game presets under Objects, color presets under Patterns.
+            Func<ContentType, uint, InstalledItem> item = (type, subType) =>
+            {
+                InstalledItem installed = new InstalledItem("name", "id", true);
+                installed.Type = type;
+                installed.SubType = subType;
+                return installed;
+            };
+            Assert.True(Utility.DoesFilterMatch(ContentType.kUnknown, item(ContentType.kLot, 0)));
+            Assert.True(Utility.DoesFilterMatch(ContentType.kSim, item(ContentType.kHousehold, 0)));
+            Assert.True(Utility.DoesFilterMatch(ContentType.kObject, item(ContentType.kPreset, 2)));
+            Assert.True(Utility.DoesFilterMatch(ContentType.kPattern, item(ContentType.kPreset, 0)));
+            Assert.False(Utility.DoesFilterMatch(ContentType.kObject, item(ContentType.kLot, 0)));
+            Assert.False(Utility.DoesFilterMatch(ContentType.kLot, item(ContentType.kSim, 0)));
+        }
+    }
+}
