@@ -48,7 +48,7 @@ namespace Sims3Launcher.Tests
         public static void Click(object owner, string name)
         {
             object item = Field<object>(owner, name);
-            item.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
+            item.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
             Application.DoEvents();
         }
     }

@@ -19,8 +19,8 @@ namespace Sims3Launcher.Tests
             Assert.True(Launcher.Field<Control>(form, "mContentPointer").Visible);
             Assert.False(Launcher.Field<Control>(form, "mMainPanelView").Visible);
 
-            Launcher.Click(form, "mUpdatesButton");
-            Assert.True(Launcher.Field<Control>(form, "mUpdatesPanelView").Visible);
+            Launcher.Click(form, "mUploadButton");
+            Assert.True(Launcher.Field<Control>(form, "mUploadPanelView").Visible);
             Assert.False(Launcher.Field<Control>(form, "mDownloadPanelView").Visible);
 
             Launcher.Click(form, "mWelcomeButton");
