@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Sims3Launcher;
+using Sims3Launcher.Localization;
 using Sims3Launcher.UI;
 using Sims3Launcher.UI.Controls;
 using Xunit;
@@ -90,26 +91,23 @@ namespace Sims3Launcher.Tests
                 new AppManager(); // the rows take the launcher's font
             }
 
+            Assert.True(mPatchMan.Connect());
+            PatchListChangeEventArgs args = Refresh();
             using (Form form = new Form())
             {
                 UpdatesPanelView panel = new UpdatesPanelView();
                 typeof(UpdatesPanelView).GetField("mPatchMan", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, mPatchMan);
-                mPatchMan.OnPatchListChanged += panel.PatchListChanged;
                 form.Controls.Add(panel);
                 form.CreateControl();
 
-                panel.Refresh();
-                Control list = panel.Controls.Find("mPatchLayoutPanel", true)[0];
-                for (int i = 0; i < 400 && list.Controls.OfType<BaseUpdateControl>().Count() < 2; i++)
-                {
-                    Application.DoEvents();
-                    Thread.Sleep(50);
-                }
-                BaseUpdateControl[] rows = list.Controls.OfType<BaseUpdateControl>().ToArray();
+                panel.PatchListChanged(mPatchMan, args);
+                BaseUpdateControl[] rows = panel.Controls.Find("mPatchLayoutPanel", true)[0].Controls.OfType<BaseUpdateControl>().ToArray();
                 Assert.Equal(2, rows.Length);
 
-                // A click shows the row's description (Mono's browser has no engine to show it in).
+                // A click hands the row's description to the browser (Mono's has no engine to show it).
                 Assert.Equal("http://127.0.0.1:8090/fix.html", ((SoftwareUpdateData)rows[1].Tag).description);
+                typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(rows[1], new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
 
                 TSLBaseButtonControl updateNow = (TSLBaseButtonControl)panel.Controls.Find("mBtnUpdateNow", true)[0];
                 Assert.False(updateNow.Enabled);
@@ -135,7 +133,7 @@ namespace Sims3Launcher.Tests
             answer.Interval = 50;
             answer.Tick += delegate
             {
-                foreach (ModalDialog dialog in Application.OpenForms.OfType<ModalDialog>().ToArray())
+                foreach (ModalDialog dialog in Application.OpenForms.OfType<ModalDialog>().Where(d => d.Controls[0].Text == Strings.kPrompt_PromptToUpdate).ToArray())
                 {
                     shown++;
                     dialog.DialogResult = DialogResult.Cancel;
