@@ -1585,6 +1585,9 @@ namespace Sims3Launcher
                 // CreateDirectory does nothing for folders that already exist. A failure on any
                 // folder stops the rest and is only logged.
                 Directory.CreateDirectory(ExportsFolder);
+                // Made now, not at the first upload: a watcher may miss a file moved into a
+                // folder made just before the move, and the uploaded item would leave the list.
+                Directory.CreateDirectory(UploadedFolder);
                 Directory.CreateDirectory(VideoFolder);
                 Directory.CreateDirectory(ScreenShotsFolder);
                 Directory.CreateDirectory(ImportsFolder);

@@ -1339,19 +1339,19 @@ namespace Sims3Launcher
                         using (MemoryStream firstFourK = new MemoryStream())
                         {
                             bool firstReadComplete = false;
-                            // The loop ends when an entry's remaining length reaches 0. A Read
-                            // with a count of 0 returns 0 and stops it, so the split between
-                            // entries depends on the FileSize values in the manifest matching the
-                            // stream.
-                            while ((bw == null || !bw.CancellationPending) &&
+                            // The loop ends when an entry's remaining length reaches 0, without
+                            // a Read of 0 bytes (Mono's response stream takes that for its end),
+                            // so the split between entries depends on the FileSize values in the
+                            // manifest matching the stream.
+                            while ((bw == null || !bw.CancellationPending) && bytesToRead > 0 &&
                                 (bytesRead = dlStreamReader.Read(dataBuf, 0, (int)bytesToRead)) > 0)
                             {
                                 downloadedBytes += (long)bytesRead;
                                 fileLen -= bytesRead;
 
                                 // Example: a 10000-byte entry reads 4096, 4096 and then 1808
-                                // bytes. After that fileLen is 0, the next request is 0 bytes and
-                                // the loop leaves the entry.
+                                // bytes. After that fileLen is 0, the next request would be 0 bytes
+                                // and the loop leaves the entry.
                                 if (fileLen < dataBuf.Length)
                                     bytesToRead = fileLen;
                                 else

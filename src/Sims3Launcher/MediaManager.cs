@@ -379,6 +379,9 @@ namespace Sims3Launcher
                     // Its name comes from the launcher's config group, not the video group.
                     mConvertedVideoFolder = System.IO.Path.Combine(videoFolder, Config.GetEntry("SimsMedievalLauncher", kConvertedFolderEntry, kDefaultConvertedFolder));
                     mConvertedScreenshotFolder = System.IO.Path.Combine(screenshotFolder, Config.GetEntry("SimsMedievalLauncher", kConvertedFolderEntry, kDefaultConvertedFolder));
+                    // Made now for the watchers, as ContentManager makes the Uploaded folder.
+                    Directory.CreateDirectory(mConvertedVideoFolder);
+                    Directory.CreateDirectory(mConvertedScreenshotFolder);
 
                     mbInited = true;
                 }

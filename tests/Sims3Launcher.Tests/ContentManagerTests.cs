@@ -3,8 +3,13 @@ using Xunit;
 
 namespace Sims3Launcher.Tests
 {
+    [Collection("Launcher")]
     public class ContentManagerTests
     {
+        public ContentManagerTests(LauncherFixture launcher)
+        {
+        }
+
         [Fact]
         public void UserDataPathGivesEachFolderItsOwnName()
         {

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Sims3Launcher.Tests
 {
+    [Collection("Launcher")]
     public class ControlsTests
     {
         [Fact]

@@ -13,97 +13,6 @@ using Xunit;
 
 namespace Sims3Launcher.Tests
 {
-    /// <summary>
-    /// The launcher, started once as a user starts it, running its message loop on its own thread.
-    /// </summary>
-    public sealed class LauncherFixture : IDisposable
-    {
-        public Sims3LauncherForm Form;
-        private readonly Thread mThread;
-
-        public LauncherFixture()
-        {
-            ManualResetEvent shown = new ManualResetEvent(false);
-            mThread = new Thread(delegate ()
-            {
-                AppManager app = new AppManager();
-                app.Init(new string[0]);
-                Form = (Sims3LauncherForm)Control.FromHandle(app.GetMainWindowHandle());
-                Form.Shown += delegate { shown.Set(); };
-                app.Run();
-            });
-            mThread.SetApartmentState(ApartmentState.STA);
-            mThread.Start();
-            Assert.True(shown.WaitOne(60000));
-        }
-
-        public T OnUI<T>(Func<T> func)
-        {
-            return (T)Form.Invoke(func);
-        }
-
-        /// <summary>
-        /// Waits until the condition, read on the UI thread, holds.
-        /// </summary>
-        public void WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 300 && !OnUI(condition); i++)
-            {
-                Thread.Sleep(100);
-            }
-            Assert.True(OnUI(condition));
-        }
-
-        /// <summary>
-        /// Waits for the launcher's message box, answers it and returns its message.
-        /// </summary>
-        public string Answer(DialogResult answer)
-        {
-            Func<ModalDialog> find = () => Application.OpenForms.OfType<ModalDialog>().FirstOrDefault();
-            WaitFor(() => find() != null);
-            return OnUI(() => { ModalDialog dialog = find(); dialog.DialogResult = answer; return dialog.Controls[0].Text; });
-        }
-
-        /// <summary>
-        /// Clicks a control as the mouse does, after the current message, so that the dialogs it
-        /// opens do not hold up the test.
-        /// </summary>
-        public void Click(string name)
-        {
-            Form.BeginInvoke(new MethodInvoker(delegate ()
-            {
-                Control control = Form.Controls.Find(name, true)[0];
-                foreach (string handler in new string[] { "OnClick", "OnMouseClick" })
-                {
-                    typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
-                }
-            }));
-        }
-
-        public List<T> Rows<T>() where T : Control
-        {
-            return OnUI(() => Form.Controls.Find("mPanelsViewPanel", true)[0].Controls.OfType<Control>()
-                .Where(panel => panel.Visible).SelectMany(panel => Descendants(panel).OfType<T>()).ToList());
-        }
-
-        private static IEnumerable<Control> Descendants(Control parent)
-        {
-            return parent.Controls.OfType<Control>().SelectMany(child => new Control[] { child }.Concat(Descendants(child)));
-        }
-
-        public void Dispose()
-        {
-            Form.BeginInvoke(new MethodInvoker(AppManager.Instance.ExitApp));
-            mThread.Join(60000);
-        }
-    }
-
-    [CollectionDefinition("Launcher")]
-    public class LauncherCollection : ICollectionFixture<LauncherFixture>
-    {
-    }
-
     [Collection("Launcher")]
     public class PanelsTests
     {
@@ -173,7 +82,7 @@ namespace Sims3Launcher.Tests
                 // to install the pack, and the game's launch stops at the disc check.
                 AppManager.Instance.AddCommandToQueue(new CommandMessageData(new string[] { pack }));
                 Assert.Equal(Strings.kError_DiscAuthenticationFailureNoDisc, mLauncher.Answer(DialogResult.OK));
-                Assert.True(mLauncher.OnUI(() => mLauncher.Form.Controls.Find("mContentButton", true)[0] is NavButtonControl button && button.Checked));
+                Assert.True(mLauncher.OnUI(() => Launcher.Field<NavButtonControl>(mLauncher.Form, "mContentButton").Checked));
             }
             finally
             {
@@ -193,9 +102,10 @@ namespace Sims3Launcher.Tests
                 AppSettings.Instance.CustomContentDisabled = false;
                 ContentManager.Instance.RefreshInstalledContent();
                 mLauncher.Click("mContentManagerButton");
-                Func<List<BaseContentControl>> rows = () => mLauncher.Rows<BaseContentControl>().Where(row => row.Visible && row.ContentItem != null).ToList();
-                mLauncher.WaitFor(() => rows().Select(row => row.ContentItem.ContentName).Contains("Test Sim"));
-                Assert.Contains("Test Sofa", mLauncher.OnUI(() => rows().Select(row => row.ContentItem.ContentName).ToList()));
+                Func<List<string>> rows = () => mLauncher.OnUI(() => mLauncher.Rows<BaseContentControl>()
+                    .Where(row => row.Visible && row.ContentItem != null).Select(row => row.ContentItem.ContentName).ToList());
+                mLauncher.WaitFor(() => rows().Contains("Test Sim"));
+                Assert.Contains("Test Sofa", rows());
 
                 mLauncher.Click("mBtnSelectAll");
                 mLauncher.Click("mBtnUninstall");

@@ -17,6 +17,7 @@ namespace Sims3Launcher.Tests
     /// Runs PatchManager against stubs/updatemanager.py, installed as the update manager in a
     /// temporary folder with two patches, one a client update.
     /// </summary>
+    [Collection("Launcher")]
     public class PatchManagerTests : IDisposable
     {
         private readonly string mDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

@@ -1,43 +1,60 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
-using Sims3Launcher.UI;
 using Xunit;
 
 namespace Sims3Launcher.Tests
 {
+    [Collection("Launcher")]
     public class StartTests
     {
+        private readonly LauncherFixture mLauncher;
+
+        public StartTests(LauncherFixture launcher)
+        {
+            mLauncher = launcher;
+        }
+
+        private bool Visible(string name)
+        {
+            return Launcher.Field<Control>(mLauncher.Form, name).Visible;
+        }
+
+        private void ClickMenu(string name)
+        {
+            mLauncher.OnUI(() =>
+            {
+                object item = Launcher.Field<object>(mLauncher.Form, name);
+                item.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { EventArgs.Empty });
+                return true;
+            });
+        }
+
         [Fact]
-        public void StartShowsWelcomeAndNavButtonsSwitchPanels()
+        public void StartShowsTheWindowAndNavButtonsSwitchPanels()
         {
             Assert.True(Launcher.App.IsRunning);
             Assert.False(Launcher.App.IsCompatibilityMode);
-            Sims3LauncherForm form = Launcher.Form;
 
-            Launcher.Click(form, "mContentButton");
-            Assert.True(Launcher.Field<Control>(form, "mDownloadPanelView").Visible);
-            Assert.True(Launcher.Field<Control>(form, "mContentPointer").Visible);
-            Assert.False(Launcher.Field<Control>(form, "mMainPanelView").Visible);
+            mLauncher.Click("mContentButton");
+            mLauncher.WaitFor(() => Visible("mDownloadPanelView") && Visible("mContentPointer") && !Visible("mMainPanelView"));
 
-            Launcher.Click(form, "mUploadButton");
-            Assert.True(Launcher.Field<Control>(form, "mUploadPanelView").Visible);
-            Assert.False(Launcher.Field<Control>(form, "mDownloadPanelView").Visible);
+            mLauncher.Click("mUploadButton");
+            mLauncher.WaitFor(() => Visible("mUploadPanelView") && Visible("mUploadPointer") && !Visible("mDownloadPanelView"));
 
-            Launcher.Click(form, "mWelcomeButton");
-            Assert.True(Launcher.Field<Control>(form, "mMainPanelView").Visible);
+            mLauncher.Click("mWelcomeButton");
+            mLauncher.WaitFor(() => Visible("mMainPanelView") && Visible("mWelcomePointer"));
         }
 
         [Fact]
         public void MinimizeHidesToTrayAndRestoreShows()
         {
-            Sims3LauncherForm form = Launcher.Form;
-            Launcher.Click(form, "minimizeToolStripMenuItem");
-            Assert.False(form.Visible);
-            Assert.True(Launcher.Field<NotifyIcon>(form, "mNotifyIcon").Visible);
+            ClickMenu("minimizeToolStripMenuItem");
+            Assert.False(mLauncher.OnUI(() => mLauncher.Form.Visible));
+            Assert.True(mLauncher.OnUI(() => Launcher.Field<NotifyIcon>(mLauncher.Form, "mNotifyIcon").Visible));
 
-            Launcher.Click(form, "restoreToolStripMenuItem");
-            Assert.True(form.Visible);
-            Assert.Equal(FormWindowState.Normal, form.WindowState);
+            ClickMenu("restoreToolStripMenuItem");
+            Assert.True(mLauncher.OnUI(() => mLauncher.Form.Visible && FormWindowState.Normal == mLauncher.Form.WindowState));
         }
 
         [Fact]

@@ -1279,31 +1279,49 @@ namespace Sims3Launcher.UI
             switch (index)
             {
                 case PanelIndices.kContentManagerPanel:
+                    CreatePanelHandle(mContentPanelView);
                     mContentPanelView.Visible = true;
                     mContentManagerPointer.Visible = true;
                     break;
 
                 case PanelIndices.kDownloadPanel:
+                    CreatePanelHandle(mDownloadPanelView);
                     mDownloadPanelView.Visible = true;
                     mContentPointer.Visible = true;
                     break;
 
                 case PanelIndices.kMainPanel:
+                    CreatePanelHandle(mMainPanelView);
                     mMainPanelView.Visible = true;
                     mWelcomePointer.Visible = true;
                     break;
 
                 case PanelIndices.kUpdatesPanel:
+                    CreatePanelHandle(mUpdatesPanelView);
                     mUpdatesPanelView.Visible = true;
                     mUpdatesPointer.Visible = true;
                     break;
 
                 case PanelIndices.kUploadPanel:
+                    CreatePanelHandle(mUploadPanelView);
                     mUploadPanelView.Visible = true;
                     mUploadPointer.Visible = true;
                     break;
             }
             this.ResumeLayout();
+        }
+
+        /// <summary>
+        /// Mono raises a panel's Load while it makes the panel's window, before InvokeRequired
+        /// works for the panel; the workers the panel starts in Load then touch its rows from their
+        /// own threads. A window made while the panel is hidden has Load come when it is shown.
+        /// </summary>
+        private static void CreatePanelHandle(Control panel)
+        {
+            if (!panel.IsHandleCreated)
+            {
+                IntPtr handle = panel.Handle;
+            }
         }
 
         private void SelectPanel(PanelIndices index)

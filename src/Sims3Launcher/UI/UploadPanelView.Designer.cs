@@ -115,7 +115,6 @@ namespace Sims3Launcher.UI
             this.mScreenshotsTabRadioButton.AutoEllipsis = true;
             this.mScreenshotsTabRadioButton.BackColor = System.Drawing.Color.Transparent;
             this.mScreenshotsTabRadioButton.FlatAppearance.BorderSize = 0;
-            this.mScreenshotsTabRadioButton.ForeColor = System.Drawing.Color.Transparent;
             this.mScreenshotsTabRadioButton.Name = "mScreenshotsTabRadioButton";
             this.mToolTip.SetToolTip(this.mScreenshotsTabRadioButton, resources.GetString("mScreenshotsTabRadioButton.ToolTip"));
             this.mScreenshotsTabRadioButton.UseVisualStyleBackColor = false;
