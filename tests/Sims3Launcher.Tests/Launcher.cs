@@ -79,6 +79,15 @@ namespace Sims3Launcher.Tests
         }
 
         /// <summary>
+        /// Runs a test's own controls on the launcher's thread, where Mono's WinForms keeps them
+        /// from holding up the launcher's background work.
+        /// </summary>
+        public void OnUI(Action action)
+        {
+            Form.Invoke(action);
+        }
+
+        /// <summary>
         /// Waits until the condition, read on the UI thread, holds.
         /// </summary>
         public void WaitFor(Func<bool> condition)

@@ -22,9 +22,11 @@ namespace Sims3Launcher.Tests
     {
         private readonly string mDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private readonly PatchManager mPatchMan;
+        private readonly LauncherFixture mLauncher;
 
-        public PatchManagerTests()
+        public PatchManagerTests(LauncherFixture launcher)
         {
+            mLauncher = launcher;
             string stubs = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(stubs, "stubs", "updatemanager.py")))
             {
@@ -87,34 +89,32 @@ namespace Sims3Launcher.Tests
         [Fact]
         public void ThePatchListReachesThePanel()
         {
-            if (null == AppManager.Instance)
-            {
-                new AppManager(); // the rows take the launcher's font
-            }
-
             Assert.True(mPatchMan.Connect());
             PatchListChangeEventArgs args = Refresh();
-            using (Form form = new Form())
+            mLauncher.OnUI(() =>
             {
-                UpdatesPanelView panel = new UpdatesPanelView();
-                typeof(UpdatesPanelView).GetField("mPatchMan", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, mPatchMan);
-                form.Controls.Add(panel);
-                form.CreateControl();
+                using (Form form = new Form())
+                {
+                    UpdatesPanelView panel = new UpdatesPanelView();
+                    typeof(UpdatesPanelView).GetField("mPatchMan", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(panel, mPatchMan);
+                    form.Controls.Add(panel);
+                    form.CreateControl();
 
-                panel.PatchListChanged(mPatchMan, args);
-                BaseUpdateControl[] rows = panel.Controls.Find("mPatchLayoutPanel", true)[0].Controls.OfType<BaseUpdateControl>().ToArray();
-                Assert.Equal(2, rows.Length);
+                    panel.PatchListChanged(mPatchMan, args);
+                    BaseUpdateControl[] rows = panel.Controls.Find("mPatchLayoutPanel", true)[0].Controls.OfType<BaseUpdateControl>().ToArray();
+                    Assert.Equal(2, rows.Length);
 
-                // A click hands the row's description to the browser (Mono's has no engine to show it).
-                Assert.Equal("http://127.0.0.1:8090/fix.html", ((SoftwareUpdateData)rows[1].Tag).description);
-                typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(rows[1], new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                    // A click hands the row's description to the browser (Mono's has no engine to show it).
+                    Assert.Equal("http://127.0.0.1:8090/fix.html", ((SoftwareUpdateData)rows[1].Tag).description);
+                    typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(rows[1], new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
 
-                TSLBaseButtonControl updateNow = (TSLBaseButtonControl)panel.Controls.Find("mBtnUpdateNow", true)[0];
-                Assert.False(updateNow.Enabled);
-                rows[0].Controls.OfType<CheckBox>().Single().Checked = true;
-                Assert.True(updateNow.Enabled);
-            }
+                    TSLBaseButtonControl updateNow = (TSLBaseButtonControl)panel.Controls.Find("mBtnUpdateNow", true)[0];
+                    Assert.False(updateNow.Enabled);
+                    rows[0].Controls.OfType<CheckBox>().Single().Checked = true;
+                    Assert.True(updateNow.Enabled);
+                }
+            });
         }
 
         [Theory]
@@ -130,32 +130,35 @@ namespace Sims3Launcher.Tests
             object list = listField.GetValue(PatchManager.Instance);
             SoftwareUpdateMode before = AppSettings.Instance.UpdateMode;
             int shown = 0;
-            System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer();
-            answer.Interval = 50;
-            answer.Tick += delegate
+            mLauncher.OnUI(() =>
             {
-                foreach (ModalDialog dialog in Application.OpenForms.OfType<ModalDialog>().Where(d => d.Controls[0].Text == Strings.kPrompt_PromptToUpdate).ToArray())
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer();
+                answer.Interval = 50;
+                answer.Tick += delegate
                 {
-                    shown++;
-                    dialog.DialogResult = DialogResult.Cancel;
-                }
-            };
-            try
-            {
-                listField.SetValue(PatchManager.Instance, mPatchMan.PatchList);
-                AppSettings.Instance.UpdateMode = mode;
-                answer.Start();
-                using (Sims3LauncherForm form = new Sims3LauncherForm())
+                    foreach (ModalDialog dialog in Application.OpenForms.OfType<ModalDialog>().Where(d => d.Controls[0].Text == Strings.kPrompt_PromptToUpdate).ToArray())
+                    {
+                        shown++;
+                        dialog.DialogResult = DialogResult.Cancel;
+                    }
+                };
+                try
                 {
-                    form.PatchListChanges_AsyncCallback(new PatchListChangeEventArgs(bClientUpdate, 0));
+                    listField.SetValue(PatchManager.Instance, mPatchMan.PatchList);
+                    AppSettings.Instance.UpdateMode = mode;
+                    answer.Start();
+                    using (Sims3LauncherForm form = new Sims3LauncherForm())
+                    {
+                        form.PatchListChanges_AsyncCallback(new PatchListChangeEventArgs(bClientUpdate, 0));
+                    }
                 }
-            }
-            finally
-            {
-                answer.Dispose();
-                listField.SetValue(PatchManager.Instance, list);
-                AppSettings.Instance.UpdateMode = before;
-            }
+                finally
+                {
+                    answer.Dispose();
+                    listField.SetValue(PatchManager.Instance, list);
+                    AppSettings.Instance.UpdateMode = before;
+                }
+            });
 
             Assert.Equal(prompts, shown);
         }
