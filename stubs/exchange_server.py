@@ -13,6 +13,8 @@ FOLDER/parameters.ini gives getParameters its answers ([category] sections of ke
 Uploads are stored under FOLDER/uploads/N/ (manifest.xml, the files, ids.txt of "packageId name").
 The accounts file (default FOLDER/accounts.txt) has one "email password" a line; '#' starts a note.
 Tokens are derived from an account line, so they stay valid across restarts.
+It serves welcome.html, login.html and register.html (WelcomeURL, LoginURL, RegisterURL): a login
+leaves the exchange token in the cookies and calls window.external.DoLogin(); registering adds an account.
 """
 import argparse, configparser, hashlib, os, re, struct, sys
 import xml.etree.ElementTree as ET
@@ -26,6 +28,14 @@ XSI = "http://www.w3.org/2001/XMLSchema-instance"
 SERVICE_PATH = "/axis2/services/Sims3UploadDownloadService"
 TRANSFER_PATH = "/Sims3UploadDownloadService/"
 SAFE_ID = re.compile(r"^[A-Za-z0-9_.\-]+$")
+LOGIN_FORM = ('<form method="post" action="login.html">Email <input name="email"> Password <input name="password" '
+              'type="password"> <input type="submit" value="Log in"></form>')
+PAGES = {
+    "/welcome.html": ("Welcome", '<p><a href="login.html">Log in</a> <a href="register.html">Register</a> '
+                      '<a href="#" onclick="window.external.DoLogout(); return false">Log out</a></p>'),
+    "/login.html": ("Log in", LOGIN_FORM),
+    "/register.html": ("Register", LOGIN_FORM.replace("login.html", "register.html").replace("Log in", "Register")),
+}
 
 
 class Fault(Exception):
@@ -114,6 +124,14 @@ class Store:
 
     def token_valid(self, kind, token):
         return bool(token) and any(self.token_for(kind, e, p) == token for e, p in self.accounts())
+
+    def register(self, email, password):
+        held = self.accounts() if os.path.isfile(self.accounts_file) else []
+        if any(e.lower() == email.lower() for e, _ in held):
+            raise client_error("ACCOUNT_EXISTS", "email", "There is already an account for %s." % email)
+        with open(self.accounts_file, "a+", encoding="utf-8") as f:
+            f.seek(0)
+            f.write("%s%s %s\n" % ("" if f.read()[-1:] in ("", "\n") else "\n", email, password))
 
     def pack(self, name):
         path = os.path.join(self.folder, "%s.Sims3Pack" % name)
@@ -231,10 +249,12 @@ class Handler(BaseHTTPRequestHandler):
     def base_url(self):
         return "http://" + self.headers.get("Host", "%s:%d" % self.server.server_address)
 
-    def reply(self, status, body, ctype="application/octet-stream"):
+    def reply(self, status, body, ctype="application/octet-stream", cookies=()):
         self.send_response(status)
         self.send_header("Content-Type", ctype)
         self.send_header("Content-Length", str(len(body)))
+        for cookie in cookies:
+            self.send_header("Set-Cookie", cookie)
         self.end_headers()
         self.wfile.write(body)
 
@@ -246,6 +266,8 @@ class Handler(BaseHTTPRequestHandler):
     def do_POST(self):
         url = urlsplit(self.path)
         try:
+            if url.path in PAGES:
+                return self.page(url.path, {k: v[0] for k, v in parse_qs(self.read_body().decode("utf-8")).items()})
             if url.path == SERVICE_PATH:
                 return self.soap(self.read_body())
             if url.path == TRANSFER_PATH + "create":
@@ -327,6 +349,8 @@ class Handler(BaseHTTPRequestHandler):
         url = urlsplit(self.path)
         query = {k: v[0] for k, v in parse_qs(url.query).items()}
         try:
+            if url.path in PAGES:
+                return self.page(url.path)
             if url.path == TRANSFER_PATH + "downloadPackage":
                 data = self.store.package_bytes(query.get("packageId", ""))
                 if data is None:
@@ -345,6 +369,24 @@ class Handler(BaseHTTPRequestHandler):
             self.reply(f.status, f.body.encode("utf-8"), "text/xml; charset=utf-8")
         except Exception as e:
             self.reply(500, server_error(e).body.encode("utf-8"), "text/xml; charset=utf-8")
+
+    def page(self, path, form=None):
+        """A page; a POSTed form logs in (the cookies ParseCookies reads, then DoLogin) or registers."""
+        (title, body), message, cookies = PAGES[path], "", []
+        email, password = (form or {}).get("email", ""), (form or {}).get("password", "")
+        try:
+            if form is not None and path == "/login.html":
+                cookies = ["authTok=" + self.store.login("exchange", email, password), "email=" + email,
+                           "persona=" + email.split("@")[0]]
+                message, body = "Logged in as %s." % email, "<script>window.external.DoLogin();</script>"
+            elif form is not None and path == "/register.html":
+                self.store.register(email, password)
+                (title, body), message = PAGES["/login.html"], "The account %s is added; log in with it." % email
+        except Fault as f:
+            message = str(f)
+        html = ('<!DOCTYPE html><html><head><meta charset="utf-8"><title>%s</title></head><body><h1>%s</h1>%s%s</body></html>'
+                % (title, title, "<p>%s</p>" % escape(message) if message else "", body))
+        self.reply(200, html.encode("utf-8"), "text/html; charset=utf-8", cookies)
 
     def upload(self, data):
         """The multipart POST: authToken, metadataFile, then packageId[n] / gameFile[n] pairs."""
