@@ -556,6 +556,11 @@ namespace Sims3Launcher.UI
             EnableControls(false);
             // important to be double sure user cannot change tabs before we init them properly
             Application.DoEvents();
+            // Packs the watcher listed before this panel subscribed get their rows too.
+            foreach (DownloadItem item in new List<DownloadItem>(ContentMan.DownloadItems))
+            {
+                OnContentFileAddedFromWatcher_Invoke(item);
+            }
             ContentMan.StartDownloadsListUpdate();
             Application.DoEvents();
             mbInitialized = true;

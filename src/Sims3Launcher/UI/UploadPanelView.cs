@@ -105,6 +105,11 @@ namespace Sims3Launcher.UI
 
             Application.DoEvents(); // update loading screen
 
+            // Items the watchers listed before this panel subscribed get their rows too.
+            foreach (UploadItem item in new List<UploadItem>(ContentMan.UploadItems))
+            {
+                OnContentFileAdded_Invoke(item);
+            }
             ContentMan.StartUploadsListUpdate();
 
             Application.DoEvents();
