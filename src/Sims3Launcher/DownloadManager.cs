@@ -492,6 +492,8 @@ namespace Sims3Launcher
 
                 //Create a UI item to track the download
                 dlItem = new DownloadItem(TransferState.kReadyToDownload);
+                // The id asked for names the row until the manifest gives the pack's name.
+                dlItem.ContentName = assetIdStr;
                 // Listeners get the new item as queued before the manifest is fetched. Every
                 // failure path below then sends an error event for the same item.
                 if (OnTransferUpdate != null)

@@ -116,6 +116,15 @@ namespace Sims3Launcher
             return (0 != SetForegroundWindow(game.MainWindowHandle));
         }
 
+        private static GameLaunchResult NotStarted(string tempFile, GameLaunchResult result)
+        {
+            if (!string.IsNullOrEmpty(tempFile))
+            {
+                File.Delete(tempFile);
+            }
+            return result;
+        }
+
         public GameLaunchResult LaunchGame()
         {
             return LaunchGameMode(null, GameMode.kRunGame);
@@ -123,23 +132,23 @@ namespace Sims3Launcher
 
         /// <summary>
         /// tempFile lists the work for every mode but kRunGame; once the game is started with it,
-        /// the controller deletes it when the game exits.
+        /// the controller deletes it when the game exits, and at once when the game is not started.
         /// </summary>
         public GameLaunchResult LaunchGameMode(string tempFile, GameMode mode)
         {
             if (!DrmController.Instance.CheckDisk())
             {
-                return GameLaunchResult.kDiscAuthFailed;
+                return NotStarted(tempFile, GameLaunchResult.kDiscAuthFailed);
             }
 
             if (IsGameLaunched)
             {
-                return GameLaunchResult.kGameIsAlreadyRunning;
+                return NotStarted(tempFile, GameLaunchResult.kGameIsAlreadyRunning);
             }
 
             if (null != mUpdateProcess)
             {
-                return GameLaunchResult.kPatchingInProgress;
+                return NotStarted(tempFile, GameLaunchResult.kPatchingInProgress);
             }
 
             try
@@ -179,7 +188,8 @@ namespace Sims3Launcher
             {
                 Log.LogMessage("GameController: could not start the game", ex);
                 mGameProcess = null;
-                return GameLaunchResult.kGameLaunchFailed;
+                mTempFile = null;
+                return NotStarted(tempFile, GameLaunchResult.kGameLaunchFailed);
             }
 
             if (null != GameProcessStartedEvent)

@@ -4,7 +4,7 @@ namespace Sims3Launcher
 {
     /// <summary>
     /// The launcher's one log, shared by every class. Messages are dropped until AppManager sets
-    /// LogFilePath (see AppLogger). The tag overloads write "tag: message".
+    /// LogFilePath (see AppLogger). The tag overloads write "tag: message", unless the tag is a format.
     /// </summary>
     internal static class Log
     {
@@ -32,7 +32,8 @@ namespace Sims3Launcher
 
         public static void LogMessage(string tag, string message)
         {
-            sLogger.LogMessage(tag + ": " + message);
+            // A format with one string argument lands here too: it is formatted, not tagged.
+            sLogger.LogMessage(tag.Contains("{0}") ? string.Format(tag, message) : tag + ": " + message);
         }
 
         public static void LogMessage(string tag, string message, Exception ex)

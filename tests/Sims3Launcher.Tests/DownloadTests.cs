@@ -14,7 +14,8 @@ using Xunit;
 namespace Sims3Launcher.Tests
 {
     /// <summary>
-    /// stubs/exchange_server.py on a free port, serving 1001 (a pack) and 1003 (a broken file).
+    /// stubs/exchange_server.py on a free port, serving 1001 (a pack) and 1003 (a broken file), with
+    /// one account.
     /// </summary>
     public sealed class ExchangeServerFixture : IDisposable
     {
@@ -38,6 +39,7 @@ namespace Sims3Launcher.Tests
             Assert.True(pack.GenerateArchiveFile());
             pack.Close();
             File.WriteAllText(Path.Combine(Folder, "1003.Sims3Pack"), "not a pack");
+            File.WriteAllText(Path.Combine(Folder, "accounts.txt"), "tester@example.com secret\n");
 
             int port = FreePort();
             mServer = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" {1} \"{2}\"",
@@ -52,7 +54,7 @@ namespace Sims3Launcher.Tests
         /// <summary>
         /// Found from this source file's place in the tree, wherever the tests are built to.
         /// </summary>
-        private static string ServerScript([CallerFilePath] string sourceFile = "")
+        public static string ServerScript([CallerFilePath] string sourceFile = "")
         {
             return Path.Combine(Path.GetDirectoryName(sourceFile), "..", "..", "stubs", "exchange_server.py");
         }
@@ -110,9 +112,10 @@ namespace Sims3Launcher.Tests
         /// Runs the command and waits for the item's last event (completed or error), noting each
         /// event with the item's state at that time.
         /// </summary>
-        private TransferItemBase Download(string serviceUrl, string assetId, List<string> states)
+        private TransferItemBase Download(string serviceUrl, List<string> states, params string[] command)
         {
             DownloadManager.Instance.Sims3Exchange.Url = serviceUrl;
+            SecureExchange.Url = serviceUrl;
             DownloadManager.TransferUpdateHandler handler = delegate (object sender, TransferEventArgs e)
             {
                 if (TransferEventType.kProgress != e.EventType)
@@ -127,7 +130,7 @@ namespace Sims3Launcher.Tests
             DownloadManager.Instance.OnTransferUpdate += handler;
             try
             {
-                AppManager.Instance.AddCommandToQueue(new CommandMessageData(new string[] { "-assetid", assetId }));
+                AppManager.Instance.AddCommandToQueue(new CommandMessageData(command));
                 mLauncher.WaitFor(() => mEvents.Any(e => TransferEventType.kCompleted == e.EventType || TransferEventType.kError == e.EventType));
                 return mEvents.Last().Item;
             }
@@ -135,6 +138,11 @@ namespace Sims3Launcher.Tests
             {
                 DownloadManager.Instance.OnTransferUpdate -= handler;
             }
+        }
+
+        private static SecureSims3UploadDownloadService SecureExchange
+        {
+            get { return Launcher.Field<SecureSims3UploadDownloadService>(DownloadManager.Instance, "mSecureExchange"); }
         }
 
         private bool HasRow(TransferItemBase item)
@@ -146,7 +154,7 @@ namespace Sims3Launcher.Tests
         public void AssetIsDownloadedIntoTheDownloadsFolderAndListed()
         {
             List<string> states = new List<string>();
-            TransferItemBase item = Download(mServer.ServiceUrl, "1001", states);
+            TransferItemBase item = Download(mServer.ServiceUrl, states, "-assetid", "1001");
             try
             {
                 Assert.Equal(new string[] { "kQueued kReadyToDownload", "kStarted kDownloading", "kCompleted kReadyToInstall" }, states);
@@ -166,12 +174,28 @@ namespace Sims3Launcher.Tests
             }
         }
 
+        [Fact]
+        public void StoreOfferNeedsTheStoreToken()
+        {
+            SecureExchange.Url = mServer.ServiceUrl;
+            string token = SecureExchange.getEncryptedAuthToken("tester@example.com", "secret");
+            TransferItemBase item = Download(mServer.ServiceUrl, new List<string>(), "-offerid", "1001", "-storetoken", token);
+            File.Delete(item.FilePath);
+            Assert.Equal(TransferState.kReadyToInstall, item.XferState);
+            Assert.Equal(ContentManager.Instance.ImportsFolder, Path.GetDirectoryName(item.FilePath));
+
+            mEvents.Clear();
+            item = Download(mServer.ServiceUrl, new List<string>(), "-offerid", "1001", "-storetoken", "0" + token);
+            Assert.Equal(TransferResultCode.kClientError, mEvents.Last().ResultCode);
+            Assert.Equal("Please log in to the store again.", item.StatusText);
+        }
+
         [Theory]
         [InlineData("999", TransferResultCode.kClientError, "The item 999 is not on the exchange.")]
         [InlineData("1003", TransferResultCode.kServerError, "The service could not complete the request.")]
         public void ServerErrorShowsOnTheRow(string assetId, TransferResultCode code, string status)
         {
-            TransferItemBase item = Download(mServer.ServiceUrl, assetId, new List<string>());
+            TransferItemBase item = Download(mServer.ServiceUrl, new List<string>(), "-assetid", assetId);
             Assert.Equal(code, mEvents.Last().ResultCode);
             Assert.Equal(status, item.StatusText);
             Assert.Equal(TransferState.kTransferError, item.XferState);
@@ -182,8 +206,10 @@ namespace Sims3Launcher.Tests
         public void UnreachableServerShowsOnTheRow()
         {
             string closed = "http://127.0.0.1:" + ExchangeServerFixture.FreePort() + "/axis2/services/Sims3UploadDownloadService";
-            TransferItemBase item = Download(closed, "1001", new List<string>());
+            TransferItemBase item = Download(closed, new List<string>(), "-assetid", "1001");
             Assert.NotEqual(TransferResultCode.kSuccess, mEvents.Last().ResultCode);
+            // With no manifest, the row is named by the id asked for.
+            Assert.Equal("1001", item.ContentName);
             Assert.Equal(string.Format(Strings.kError_DownloadFailed, item.ContentName), item.StatusText);
             mLauncher.WaitFor(() => HasRow(item));
         }

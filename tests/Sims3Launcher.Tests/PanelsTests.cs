@@ -127,6 +127,30 @@ namespace Sims3Launcher.Tests
         }
 
         [Fact]
+        public void HelpHandsThePanelsPageToTheShell()
+        {
+            // stubs/explorer.exe stands in for the shell and notes what it was given.
+            string shellLog = Path.Combine(Path.GetTempPath(), "explorer.log");
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("EXPLORER_LOG", shellLog);
+            Environment.SetEnvironmentVariable("PATH", Path.GetDirectoryName(ExchangeServerFixture.ServerScript()) + Path.PathSeparator + path);
+            try
+            {
+                mLauncher.Click("mContentButton");
+                Control help = Launcher.Field<Control>(Launcher.Field<DownloadPanelView>(mLauncher.Form, "mDownloadPanelView"), "mHelpButton");
+                mLauncher.OnUI(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(help, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) }));
+                mLauncher.WaitFor(() => File.Exists(shellLog));
+                Assert.Matches("^open .*HelpPages.*DownloadPanelHelp.html$", File.ReadAllText(shellLog).Trim());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Environment.SetEnvironmentVariable("EXPLORER_LOG", null);
+                File.Delete(shellLog);
+            }
+        }
+
+        [Fact]
         public void TabsFilterByContentType()
         {
             // The All tab passes kUnknown; households and CAS parts go under Sims, room and

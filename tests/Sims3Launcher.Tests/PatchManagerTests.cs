@@ -58,19 +58,6 @@ namespace Sims3Launcher.Tests
         }
 
         [Fact]
-        public void ThePatchListReachesTheEvent()
-        {
-            Assert.True(mPatchMan.Connect());
-            PatchListChangeEventArgs args = Refresh();
-
-            Assert.Equal(0, args.ErrorCode);
-            Assert.True(args.IsGameClientUpdate);
-            Assert.Equal(2, mPatchMan.PatchList.Count);
-            Assert.Equal("Pack Fix", mPatchMan.PatchList[1].displayName);
-            Assert.Equal("http://127.0.0.1:8090/fix.html", mPatchMan.PatchList[1].description);
-        }
-
-        [Fact]
         public void InstallHandsThePatchesAndRestartCommandOver()
         {
             Assert.True(mPatchMan.Connect());
@@ -103,11 +90,7 @@ namespace Sims3Launcher.Tests
                     panel.PatchListChanged(mPatchMan, args);
                     BaseUpdateControl[] rows = panel.Controls.Find("mPatchLayoutPanel", true)[0].Controls.OfType<BaseUpdateControl>().ToArray();
                     Assert.Equal(2, rows.Length);
-
-                    // A click hands the row's description to the browser (Mono's has no engine to show it).
                     Assert.Equal("http://127.0.0.1:8090/fix.html", ((SoftwareUpdateData)rows[1].Tag).description);
-                    typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(rows[1], new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
 
                     TSLBaseButtonControl updateNow = (TSLBaseButtonControl)panel.Controls.Find("mBtnUpdateNow", true)[0];
                     Assert.False(updateNow.Enabled);

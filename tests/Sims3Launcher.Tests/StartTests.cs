@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -70,6 +71,43 @@ namespace Sims3Launcher.Tests
             finally
             {
                 AppSettings.Instance.CustomContentDisabled = before;
+            }
+        }
+
+        [Fact]
+        public void LogLinesShowTheirValues()
+        {
+            string missing = Path.Combine(Launcher.UserDataPath, "missing.Sims3Pack");
+            Assert.False(Utility.MoveFile(missing, missing + ".moved", false));
+            Log.LogMessage("MediaManager", "Error");
+
+            string log = File.ReadAllText(Path.Combine(Launcher.App.GetUserDataPath(), "Launcher.log"));
+            Assert.Contains("Cannot Move file " + missing + ", it doesn't exist", log);
+            Assert.Contains("MediaManager: Error", log);
+        }
+
+        [Fact]
+        public void TelemetryIsSentOnDisplayOnlyWithPermission()
+        {
+            string sent = Path.Combine(Launcher.App.GetUserDataPath(), "telemetry.log");
+            IConnectionManager connection = Launcher.Field<IConnectionManager>(Launcher.App, "mConnectionMgr");
+            MethodInfo readPermission = connection.GetType().GetMethod("CheckTelemetryPermissions", BindingFlags.Instance | BindingFlags.NonPublic);
+            try
+            {
+                mLauncher.OnUI(() => mLauncher.Form.Display());
+                Assert.False(File.Exists(sent));
+
+                // The player's permission, where the native options keep it.
+                Environment.SetEnvironmentVariable("TSLHOST_TELEMETRY", "1");
+                readPermission.Invoke(connection, null);
+                mLauncher.OnUI(() => mLauncher.Form.Display());
+                Assert.True(File.Exists(sent));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TSLHOST_TELEMETRY", null);
+                readPermission.Invoke(connection, null);
+                File.Delete(sent);
             }
         }
     }
