@@ -43,7 +43,7 @@ namespace Sims3Launcher.Tests
 
             int port = FreePort();
             mServer = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" {1} \"{2}\"",
-                ServerScript(), port, Folder)) { UseShellExecute = false });
+                Path.Combine(StubsFolder(), "exchange_server.py"), port, Folder)) { UseShellExecute = false });
             ServiceUrl = "http://127.0.0.1:" + port + "/axis2/services/Sims3UploadDownloadService";
             for (int i = 0; i < 100 && !Accepts(port); i++)
             {
@@ -54,9 +54,9 @@ namespace Sims3Launcher.Tests
         /// <summary>
         /// Found from this source file's place in the tree, wherever the tests are built to.
         /// </summary>
-        public static string ServerScript([CallerFilePath] string sourceFile = "")
+        public static string StubsFolder([CallerFilePath] string sourceFile = "")
         {
-            return Path.Combine(Path.GetDirectoryName(sourceFile), "..", "..", "stubs", "exchange_server.py");
+            return Path.Combine(Path.GetDirectoryName(sourceFile), "..", "..", "stubs");
         }
 
         public static int FreePort()

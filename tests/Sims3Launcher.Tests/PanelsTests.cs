@@ -133,7 +133,7 @@ namespace Sims3Launcher.Tests
             string shellLog = Path.Combine(Path.GetTempPath(), "explorer.log");
             string path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("EXPLORER_LOG", shellLog);
-            Environment.SetEnvironmentVariable("PATH", Path.GetDirectoryName(ExchangeServerFixture.ServerScript()) + Path.PathSeparator + path);
+            Environment.SetEnvironmentVariable("PATH", ExchangeServerFixture.StubsFolder() + Path.PathSeparator + path);
             try
             {
                 mLauncher.Click("mContentButton");

@@ -27,16 +27,10 @@ namespace Sims3Launcher.Tests
         public PatchManagerTests(LauncherFixture launcher)
         {
             mLauncher = launcher;
-            string stubs = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(stubs, "stubs", "updatemanager.py")))
-            {
-                stubs = Path.GetDirectoryName(stubs);
-            }
-
             Directory.CreateDirectory(mDir);
             string exe = Path.Combine(mDir, "eadm-installer.exe");
             // The copy keeps the stand-in's executable bit.
-            File.Copy(Path.Combine(stubs, "stubs", "updatemanager.py"), exe);
+            File.Copy(Path.Combine(ExchangeServerFixture.StubsFolder(), "updatemanager.py"), exe);
             File.WriteAllText(Path.Combine(mDir, "patches.txt"),
                 "1\tGame Update 2\tFixes the game.\n0\tPack Fix\thttp://127.0.0.1:8090/fix.html\n");
             mPatchMan = new PatchManager(exe);
