@@ -227,7 +227,7 @@ namespace Sims3Launcher
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (null != Key) ? StringComparer.CurrentCultureIgnoreCase.GetHashCode(Key) : 0;
 		}
 
 		/// <summary>

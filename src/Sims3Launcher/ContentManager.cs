@@ -635,7 +635,12 @@ namespace Sims3Launcher
         {
             // The progress handler is detached only when the item was actually in the list. This
             // avoids a second unsubscribe for items already removed.
-            if (mCurrentDownloadsList.Remove(item))
+            bool bRemoved = false;
+            lock (mCurrentDownloadsList)
+            {
+                bRemoved = mCurrentDownloadsList.Remove(item);
+            }
+            if (bRemoved)
             {
                 item.OnProgressChange -= OnDownloadTransferProgress;
                 return true;
@@ -1176,8 +1181,10 @@ namespace Sims3Launcher
             lock (mInstalledItems)
             {
                 // The list is cleared before the native query, so listeners see the cleared event
-                // and then one added event per item.
+                // and then one added event per item. Until the scan completes, queries go to the
+                // native library.
                 mInstalledItems.Clear();
+                mbInstalledItemsLoaded = false;
             }
             if (null != OnInstalledItemsClearedEvent)
             {
@@ -1205,8 +1212,8 @@ namespace Sims3Launcher
                         if (worker != null && worker.CancellationPending)
                         {
                             e.Cancel = true;
-                            // Breaking on cancel still sets the loaded flag below, so a partial
-                            // list becomes the cached answer.
+                            // Breaking on cancel leaves the loaded flag below unset, so a partial
+                            // list never becomes the cached answer.
                             break; // exit loop
                         }
 
@@ -1252,10 +1259,11 @@ namespace Sims3Launcher
             catch (Exception ex)
             {
                 Log.LogMessage("Error getting installed item", ex);
+                return;
             }
-            // This is reached after a normal finish, a cancel or a caught exception. The early
-            // returns leave the flag unchanged.
-            mbInstalledItemsLoaded = true; // Installed worker thread is done - flag it
+            // This is reached after a normal finish or a cancel; only a finished scan sets the
+            // flag. A caught exception and the early returns leave the flag unset.
+            mbInstalledItemsLoaded = !e.Cancel; // Installed worker thread is done - flag it
         }
 
         private void InstalledContentWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -1305,9 +1313,12 @@ namespace Sims3Launcher
             }
             
             // Each added item gets a progress subscription, which DeleteUploadItem removes. The
-            // list is changed without a lock.
+            // list is changed under its lock, as the watcher and scan threads share it.
             item.OnProgressChange += OnUploadTransferProgress;
-            mUploadItems.Add(item);            
+            lock (mUploadItems)
+            {
+                mUploadItems.Add(item);
+            }
             if (OnUploadItemUpdate != null)
             {                
                 OnUploadItemUpdate(item, new ItemUpdateEventArgs(UpdateEventType.kAdded));
@@ -1324,7 +1335,11 @@ namespace Sims3Launcher
         {
             // The path match ignores case. When nothing matches, item is null and Remove returns
             // false, so no event fires.
-            UploadItem item = mUploadItems.Find(delegate(UploadItem match) { return (0 == string.Compare(match.FilePath, filePath, true)); });
+            UploadItem item;
+            lock (mUploadItems)
+            {
+                item = mUploadItems.Find(delegate(UploadItem match) { return (0 == string.Compare(match.FilePath, filePath, true)); });
+            }
             return DeleteUploadItem(item);
         }
         
@@ -1335,7 +1350,12 @@ namespace Sims3Launcher
         /// <returns></returns>
         private bool DeleteUploadItem(UploadItem item)
         {
-            if(mUploadItems.Remove(item))
+            bool bRemoved = false;
+            lock (mUploadItems)
+            {
+                bRemoved = mUploadItems.Remove(item);
+            }
+            if (bRemoved)
             {
                 item.OnProgressChange -= OnUploadTransferProgress;                
                 if (OnUploadItemUpdate != null)
@@ -1502,9 +1522,17 @@ namespace Sims3Launcher
                     // A download refused before it started has no row yet: it joins the current
                     // downloads, so its row shows the error and the panel's Delete removes it.
                     DownloadItem dlItem = item as DownloadItem;
-                    if (!mCurrentDownloadsList.Contains(dlItem))
+                    bool bAdded = false;
+                    lock (mCurrentDownloadsList)
                     {
-                        mCurrentDownloadsList.Add(dlItem);
+                        if (!mCurrentDownloadsList.Contains(dlItem))
+                        {
+                            mCurrentDownloadsList.Add(dlItem);
+                            bAdded = true;
+                        }
+                    }
+                    if (bAdded)
+                    {
                         OnDownloadItemUpdate(dlItem, new ItemUpdateEventArgs(UpdateEventType.kAdded));
                     }
                     OnDownloadItemUpdate(item, new ItemUpdateEventArgs(UpdateEventType.kUpdated));
@@ -1517,8 +1545,12 @@ namespace Sims3Launcher
                 {
                     DownloadItem dlItem = e.Item as DownloadItem;
                     // Started downloads join the in-progress list. AddDownloadItem then ignores
-                    // watcher events for their files until they complete.
-                    mCurrentDownloadsList.Add(dlItem);
+                    // watcher events for their files until they complete. The watcher's check
+                    // takes the same lock.
+                    lock (mCurrentDownloadsList)
+                    {
+                        mCurrentDownloadsList.Add(dlItem);
+                    }
                     if (OnDownloadItemUpdate != null)
                     {
                         OnDownloadItemUpdate(dlItem, new ItemUpdateEventArgs(UpdateEventType.kAdded));
@@ -1532,7 +1564,10 @@ namespace Sims3Launcher
                     DownloadItem dlItem = e.Item as DownloadItem;
                     // The item leaves the in-progress list before the archive is re-read. Its data
                     // now comes from the completed file.
-                    mCurrentDownloadsList.Remove(dlItem);
+                    lock (mCurrentDownloadsList)
+                    {
+                        mCurrentDownloadsList.Remove(dlItem);
+                    }
                     LoadDataFromArchive(new FileInfo(dlItem.FilePath), dlItem);
                     // The thumbnail is requested from the loader with the item; this method does
                     // not wait for it.
@@ -1900,11 +1935,19 @@ namespace Sims3Launcher
 
         private void OnUploadableFileRenamed(object sender, RenamedEventArgs e)
         {
-            // A rename is handled as a removal of the old path and an add of the new one.
+            // A rename is handled as a removal of the old path and an add of the new one, as a
+            // media item in the media folders.
             if (e.ChangeType == WatcherChangeTypes.Renamed)
             {
                 DeleteUploadItem(e.OldFullPath);
-                AddUploadItem(e.FullPath);
+                if (MediaManager.IsMediaItem(e.FullPath))
+                {
+                    AddUploadItem(MediaManager.GetMediaItem(new FileInfo(e.FullPath)));
+                }
+                else
+                {
+                    AddUploadItem(e.FullPath);
+                }
             }
         }
 
@@ -2148,31 +2191,30 @@ namespace Sims3Launcher
             public void Shutdown()
             {
                 mbActive = false;
-                // The thread is woken only if it is waiting, so it can see mbActive is false and
-                // leave its loop. A thread that is busy processing sees the flag on its next
-                // check.
-                if (null != mWorkerThread && ThreadState.WaitSleepJoin == mWorkerThread.ThreadState)
+                // The thread is woken, so it can see mbActive is false and leave its loop. A
+                // thread that is busy processing sees the flag on its next check.
+                if (null != mWorkerThread)
                 {
                     mWaitHandle.Set();
                 }
             }
 
             /// <summary>
-            /// The worker thread is created lazily on the first event. Later events wake it only if
-            /// it is in a wait, sleep or join state. If it is running, it will find the new entry
-            /// on its next pass through the loop.
+            /// The worker thread is created lazily on the first event. Later events always signal
+            /// it, so an event queued just before the worker waits still wakes it; a worker that is
+            /// running finds the new entry on its next pass through the loop.
             /// </summary>
             public void AddEvent(EventData eventData)
             {
-                mEventsQueue.Enqueue(eventData);
-                if (null == mWorkerThread)
+                lock (mEventsQueue)
                 {
-                    mWorkerThread = new Thread(new ThreadStart(ProcessEventsQueue));
-                    mWorkerThread.Start();
-                }
-                else
-                {
-                    if (ThreadState.WaitSleepJoin == mWorkerThread.ThreadState)
+                    mEventsQueue.Enqueue(eventData);
+                    if (null == mWorkerThread)
+                    {
+                        mWorkerThread = new Thread(new ThreadStart(ProcessEventsQueue));
+                        mWorkerThread.Start();
+                    }
+                    else
                     {
                         mWaitHandle.Set();
                     }
@@ -2188,11 +2230,21 @@ namespace Sims3Launcher
             {
                 while (mbActive)
                 {
-                    // The count is checked and the item dequeued without a lock, while AddEvent
-                    // enqueues from watcher threads.
-                    if (mEventsQueue.Count > 0)
+                    // The count is checked and the item dequeued under the lock that AddEvent
+                    // takes to enqueue from watcher threads.
+                    bool bHasEvent = false;
+                    EventData eventData = new EventData();
+                    lock (mEventsQueue)
                     {
-                        ProcessEvent(mEventsQueue.Dequeue());
+                        if (mEventsQueue.Count > 0)
+                        {
+                            eventData = mEventsQueue.Dequeue();
+                            bHasEvent = true;
+                        }
+                    }
+                    if (bHasEvent)
+                    {
+                        ProcessEvent(eventData);
                     }
                     else
                     {

@@ -838,7 +838,7 @@ namespace Sims3Launcher
             {
                 Monitor.Enter(mUploadQueue, ref success);
                 // This also removes the head item even if the upload worker is still running it.
-                // UploadWorkerCompleted then dequeues whatever is at the head.
+                // UploadWorkerCompleted then leaves the queue as it is.
                 while (mUploadQueue.Count > 0)
                 {
                     UploadQueueItem wq = mUploadQueue.Dequeue();
@@ -1415,13 +1415,12 @@ namespace Sims3Launcher
                         if (bw != null && bw.CancellationPending)
                             throw new TransferErrorException(TransferResultCode.kCancelled);
 
-                    } //for each entry
+                        // Each entry's stream is closed before AddFileByStream hands out the next,
+                        // as in the exchange path.
+                        outStream.Close();
+                        outStream = null;
 
-                    // In the store path outStream is reassigned for each entry by AddFileByStream
-                    // and closed only once here after the loop. In the exchange path each entry's
-                    // stream is closed inside the loop.
-                    outStream.Close();
-                    outStream = null;
+                    } //for each entry
 
                     dlStreamReader.Close();
                     dlStreamReader = null;
@@ -2250,6 +2249,7 @@ namespace Sims3Launcher
                 Stream respStream = resp.GetResponseStream();
                 StreamReader rdr = new StreamReader(respStream);
                 string strResp = rdr.ReadToEnd();
+                resp.Close();
                 // The service can report failure in the body even with a 200 status. Any body
                 // carrying an error tag fails the upload, and SERVER_ERROR is mapped to
                 // kUploadServerError.
@@ -2266,7 +2266,6 @@ namespace Sims3Launcher
                         throw new TransferErrorException(errCode, "Server returned an error", ee);
                     }
                 }
-                resp.Close();
 
                 // A non-OK status without an error tag in the body is still treated as a server
                 // error.
@@ -2376,7 +2375,10 @@ namespace Sims3Launcher
             try
             {
                 Monitor.Enter(mUploadQueue,ref success);
-                mUploadQueue.Dequeue();
+                // The head is removed only while it is still the item this worker ran, since
+                // FailAllItemsInUploadQueue may have emptied the queue meanwhile.
+                if (mUploadQueue.Count > 0 && object.ReferenceEquals(mUploadQueue.Peek(), e.Result))
+                    mUploadQueue.Dequeue();
             } finally
             {
                 if (success)

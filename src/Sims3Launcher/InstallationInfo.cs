@@ -318,7 +318,7 @@ namespace Sims3Launcher
             }
             else
             {
-                regKeyRoot = DefaultSettings.GetSetting("BGKeyRoot", string.Empty);
+                regKeyRoot = DefaultSettings.GetSetting("BGKeyRoot", kDefBGKeyRoot);
             }
 
             RegistryKey rootKey = null;

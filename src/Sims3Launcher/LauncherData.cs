@@ -64,9 +64,10 @@ namespace Sims3Launcher
 
         public void Load()
         {
+            RegistryKey rootKey = null;
             try
             {
-                RegistryKey rootKey = Registry.CurrentUser.OpenSubKey(kKeyRoot);
+                rootKey = Registry.CurrentUser.OpenSubKey(kKeyRoot);
                 if (rootKey != null)
                 {
                     // Each value falls back to its own default when missing, so older keys with
@@ -95,6 +96,13 @@ namespace Sims3Launcher
                 // loading at that value. Fields read before it keep their loaded values; the rest
                 // keep their defaults.
                 Log.LogMessage("Unable to read app settings from registry", ex);
+            }
+            finally
+            {
+                if (null != rootKey)
+                {
+                    rootKey.Close();
+                }
             }
         }
 

@@ -786,7 +786,7 @@ namespace Sims3Launcher
                         // Aspect Ratio is the same, just copy the input file
                         using(Bitmap bmpOutput = new Bitmap(bmpInput))
                         {
-                            bmpOutput.Save(mSettings.mOutputFile);
+                            bmpOutput.Save(mSettings.mOutputFile, bmpInput.RawFormat);
 
                             return true;
                         }
@@ -835,7 +835,7 @@ namespace Sims3Launcher
                             graphics.DrawImageUnscaled(bmpInput, offsetX, offsetY);
                         }
 
-                        bmpOutput.Save(mSettings.mOutputFile);
+                        bmpOutput.Save(mSettings.mOutputFile, bmpInput.RawFormat);
 
                         return true;
                     }
@@ -857,6 +857,7 @@ namespace Sims3Launcher
             }
 
             string thumbFile = string.Empty;
+            Sims3Pack package = new Sims3Pack();
 
             try
             {
@@ -877,8 +878,6 @@ namespace Sims3Launcher
                 string mediaFile            = mSettings.mOutputFile;
                 Sims3Pack.Metadata metadata = new Sims3Pack.Metadata();
 
-                Sims3Pack package = new Sims3Pack();
-                
                 // Open a new Sims3 pack archive
                 if (!package.Open(sims3Pac, Sims3Pack.AccessMode.kWriteAccess))
                 {
@@ -924,13 +923,16 @@ namespace Sims3Launcher
                     Log.LogMessage("Error generating archive: " + sims3Pac);
                     return false;
                 }
-                package.Close();
                 return true;
             }
             catch (Exception e)
             {
                 Log.LogMessage("Error packaging archive: ", e);
                 return false;
+            }
+            finally
+            {
+                package.Close();
             }
         }
 
@@ -1055,9 +1057,8 @@ namespace Sims3Launcher
             {
                 return false;
             }
-            // The AVI extension is matched with case, so ".AVI" is not treated as media, while
-            // screenshot extensions are matched without case.
-            return (IsScreenShot(filePath) || String.Compare(Path.GetExtension(filePath), kAviExt) == 0);
+            // The AVI extension and the screenshot extensions are matched without case.
+            return (IsScreenShot(filePath) || String.Compare(Path.GetExtension(filePath), kAviExt, true) == 0);
         }
 
         public static bool IsMediaItem(FileInfo info)
@@ -1068,7 +1069,7 @@ namespace Sims3Launcher
             }
             
             return (IsScreenShot(info.FullName) 
-                || String.Compare(info.Extension, kAviExt) == 0);
+                || String.Compare(info.Extension, kAviExt, true) == 0);
         }
 
         public static MediaItem GetMediaItem(FileInfo info)
@@ -1172,63 +1173,68 @@ namespace Sims3Launcher
 
             bool bFilesExtracted = false;
             // Extract the media files from the Sims3Pack
-            foreach (Sims3Pack.FileEntry fe in sourcePack.FileEntries)
+            try
             {
-                if (String.IsNullOrEmpty(fe.FileName))
+                foreach (Sims3Pack.FileEntry fe in sourcePack.FileEntries)
                 {
-                    // Set the file name to be the package id plus proper extension --
-                    // we don't have an name for the file for some reason
-                    destFile = fe.PackageId + destFileExt;
-                }
-                else
-                {
-                    destFile = fe.FileName;
-                }
-
-                destFile = Path.Combine(destFolder, destFile);
-                // Entry names come from the package, so any that resolve outside the package's
-                // folder are skipped.
-                if (!IsInsideFolder(destFolder, destFile))
-                {
-                    Log.LogMessage("ExtractMedia", "File entry lies outside the destination folder: " + fe.FileName);
-                    continue;
-                }
-                // Existing files are never overwritten. CreateNew below would also throw if a file
-                // appeared in between.
-                if (File.Exists(destFile))
-                {
-                    Log.LogMessage("ExtractMedia", "There already exists a file with this name: " + destFile);
-                    continue;
-                }
-                
-                // Create a copy stream for writing to the destination file
-                FileStream cs = new FileStream(destFile, FileMode.CreateNew);
-                try
-                {
-                    if (!sourcePack.ExtractFile(fe, cs))
+                    if (String.IsNullOrEmpty(fe.FileName))
                     {
-                        Log.LogMessage("ExtractMedia", "There was an error extracting fileEntry with this name: " + fe.FileName);
-                        // The continue still runs the finally block, so the stream is closed. A
-                        // partially written file may remain on disk.
+                        // Set the file name to be the package id plus proper extension --
+                        // we don't have an name for the file for some reason
+                        destFile = fe.PackageId + destFileExt;
+                    }
+                    else
+                    {
+                        destFile = fe.FileName;
+                    }
+
+                    destFile = Path.Combine(destFolder, destFile);
+                    // Entry names come from the package, so any that resolve outside the package's
+                    // folder are skipped.
+                    if (!IsInsideFolder(destFolder, destFile))
+                    {
+                        Log.LogMessage("ExtractMedia", "File entry lies outside the destination folder: " + fe.FileName);
                         continue;
                     }
+                    // Existing files are never overwritten. CreateNew below would also throw if a file
+                    // appeared in between.
+                    if (File.Exists(destFile))
+                    {
+                        Log.LogMessage("ExtractMedia", "There already exists a file with this name: " + destFile);
+                        continue;
+                    }
+                
+                    // Create a copy stream for writing to the destination file
+                    FileStream cs = new FileStream(destFile, FileMode.CreateNew);
+                    try
+                    {
+                        if (!sourcePack.ExtractFile(fe, cs))
+                        {
+                            Log.LogMessage("ExtractMedia", "There was an error extracting fileEntry with this name: " + fe.FileName);
+                            // The continue still runs the finally block, so the stream is closed. A
+                            // partially written file may remain on disk.
+                            continue;
+                        }
                     
-                    bFilesExtracted = true;
-                }
-                catch (Exception e)
-                {
-                    Log.LogMessage("ExtractMedia", "There was an exception extracting media: " + destFile, e);
-                    continue;
-                }
-                finally
-                {
-                    // Close the destination file
-                    cs.Close();
+                        bFilesExtracted = true;
+                    }
+                    catch (Exception e)
+                    {
+                        Log.LogMessage("ExtractMedia", "There was an exception extracting media: " + destFile, e);
+                        continue;
+                    }
+                    finally
+                    {
+                        // Close the destination file
+                        cs.Close();
+                    }
                 }
             }
-        
-            // Close the source package
-            sourcePack.Close();
+            finally
+            {
+                // Close the source package
+                sourcePack.Close();
+            }
             
             // True if at least one entry was written, even if others were skipped.
             return bFilesExtracted;
@@ -1257,19 +1263,18 @@ namespace Sims3Launcher
 
             try
             {
-                FileStream fs = File.OpenRead(fileName);
-
-                // The whole file is read in one call. A short read returns null rather than
-                // partial data, and files over int range cannot be loaded.
-                byte[] imgData = new byte[fs.Length];
-                if (fs.Read(imgData, 0, (int)fs.Length) != fs.Length)
+                using (FileStream fs = File.OpenRead(fileName))
                 {
-                    imgData = null;
+                    // The whole file is read in one call. A short read returns null rather than
+                    // partial data, and files over int range cannot be loaded.
+                    byte[] imgData = new byte[fs.Length];
+                    if (fs.Read(imgData, 0, (int)fs.Length) != fs.Length)
+                    {
+                        imgData = null;
+                    }
+
+                    return imgData;
                 }
-
-                fs.Close();
-
-                return imgData;
             }
             catch (Exception e)
             {

@@ -114,9 +114,9 @@ namespace Sims3Launcher
                     try
                     {
                         // A missing key or a value that cannot be parsed both fall back to the
-                        // default; parsing uses the current culture, the same culture used by the
+                        // default; parsing uses the invariant culture, the same culture used by the
                         // setter.
-                        return float.Parse(mMetadataPairs["videoLength"]);
+                        return float.Parse(mMetadataPairs["videoLength"], CultureInfo.InvariantCulture);
                     }
                     catch (Exception)
                     {
@@ -125,7 +125,7 @@ namespace Sims3Launcher
                     }
                 }
 
-                set { mMetadataPairs["videoLength"] = value.ToString(); }
+                set { mMetadataPairs["videoLength"] = value.ToString(CultureInfo.InvariantCulture); }
             }
 
             public uint NoOfThumbs
@@ -907,8 +907,11 @@ namespace Sims3Launcher
                     // Each pass copies at most 16 KB; the cast is safe because the Min with
                     // BUFSIZE keeps the count within int range.
                     read = mReadFileStream.Read(buf, 0, (int)Math.Min(fileSize, BUFSIZE));
-                    // A zero-byte read does not advance fileSize, so a file shorter than its
-                    // recorded length would keep this loop running.
+                    // A zero-byte read means the archive ends before the entry's recorded length.
+                    if (0 == read)
+                    {
+                        return false;
+                    }
                     fileSize = fileSize - read;
                     outStream.Write(buf, 0, read);
                 }

@@ -162,26 +162,32 @@ namespace Sims3Launcher
             Sims3Pack scn = new Sims3Pack();
             if (scn.Open(filePath, Sims3Pack.AccessMode.kReadAccess))
             {
-                foreach (Sims3Pack.FileEntry entry in scn.FileEntries)
+                try
                 {
-                    if (entry.IsThumbnail)
+                    foreach (Sims3Pack.FileEntry entry in scn.FileEntries)
                     {
-                        thumbnailEntry = entry;
-                        break;
+                        if (entry.IsThumbnail)
+                        {
+                            thumbnailEntry = entry;
+                            break;
+                        }
+                    }
+                    if (thumbnailEntry != null)
+                    {
+                        // The buffer is sized from the entry, so the MemoryStream cannot grow; a
+                        // failed extract returns null rather than a partly filled array.
+                        thumbnail = new byte[thumbnailEntry.FileSize];
+                        MemoryStream dataStream = new MemoryStream(thumbnail);
+                        if (!scn.ExtractFile(thumbnailEntry, dataStream))
+                        {
+                            thumbnail = null;
+                        }
                     }
                 }
-                if (thumbnailEntry != null)
+                finally
                 {
-                    // The buffer is sized from the entry, so the MemoryStream cannot grow; a
-                    // failed extract returns null rather than a partly filled array.
-                    thumbnail = new byte[thumbnailEntry.FileSize];
-                    MemoryStream dataStream = new MemoryStream(thumbnail);
-                    if (!scn.ExtractFile(thumbnailEntry, dataStream))
-                    {
-                        thumbnail = null;
-                    }
+                    scn.Close();
                 }
-                scn.Close();
             }
             return thumbnail;
         }
@@ -199,24 +205,30 @@ namespace Sims3Launcher
             Sims3Pack scn = new Sims3Pack();
             if (scn.Open(filePath, Sims3Pack.AccessMode.kReadAccess))
             {
-                foreach (Sims3Pack.FileEntry entry in scn.FileEntries)
+                try
                 {
-                    if (entry.Type == ContentType.kScreenShotImage)
+                    foreach (Sims3Pack.FileEntry entry in scn.FileEntries)
                     {
-                        thumbnailEntry = entry;
-                        break;
+                        if (entry.Type == ContentType.kScreenShotImage)
+                        {
+                            thumbnailEntry = entry;
+                            break;
+                        }
+                    }
+                    if (thumbnailEntry != null)
+                    {
+                        thumbnail = new byte[thumbnailEntry.FileSize];
+                        MemoryStream dataStream = new MemoryStream(thumbnail);
+                        if (!scn.ExtractFile(thumbnailEntry, dataStream))
+                        {
+                            thumbnail = null;
+                        }
                     }
                 }
-                if (thumbnailEntry != null)
+                finally
                 {
-                    thumbnail = new byte[thumbnailEntry.FileSize];
-                    MemoryStream dataStream = new MemoryStream(thumbnail);
-                    if (!scn.ExtractFile(thumbnailEntry, dataStream))
-                    {
-                        thumbnail = null;
-                    }
+                    scn.Close();
                 }
-                scn.Close();
             }
             return thumbnail;
         }
@@ -274,11 +286,15 @@ namespace Sims3Launcher
             }
             else
             {
-                // The handle is closed on the normal path only; an exception from LoadThumbnail
-                // skips the close.
                 IntPtr archiveHandle = manager.OpenArchiveFile(loadParm.FilePath);
-                thumbnail = manager.LoadThumbnail(archiveHandle);
-                manager.CloseArchiveFile(archiveHandle);
+                try
+                {
+                    thumbnail = manager.LoadThumbnail(archiveHandle);
+                }
+                finally
+                {
+                    manager.CloseArchiveFile(archiveHandle);
+                }
             }
 
             // Empty or missing data gives no image, except for media videos, which get the
@@ -301,12 +317,12 @@ namespace Sims3Launcher
         }
 
         /// <summary>
-        /// Raised on the UI thread, so setting Thumbnail here can safely update controls. Accessing
-        /// e.Result rethrows any exception from DoWork.
+        /// Raised on the UI thread, so setting Thumbnail here can safely update controls. A load
+        /// that threw in DoWork leaves the item's thumbnail as it is.
         /// </summary>
         private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            LoadRequest loadRequest = e.Result as LoadRequest;
+            LoadRequest loadRequest = (null == e.Error) ? e.Result as LoadRequest : null;
             if (loadRequest != null)
             {
                 Image image = loadRequest.Image;

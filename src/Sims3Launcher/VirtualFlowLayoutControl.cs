@@ -225,9 +225,9 @@ namespace Sims3Launcher
                 return false;
             }
 
-            // Shifts the window up one row whenever it is not at the top, so the rows below still
-            // fill the page after the list shrinks.
-            if (mFirstVisibleItem > 0)
+            // Shifts the window up one row when it is not at the top and the removed item was not
+            // below it, so the rows below still fill the page after the list shrinks.
+            if (mFirstVisibleItem > 0 && lastIndex < mFirstVisibleItem + kVisibleItemsRange)
             {
                 mFirstVisibleItem--;
             }

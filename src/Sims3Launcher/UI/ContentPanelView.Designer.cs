@@ -97,6 +97,7 @@ namespace Sims3Launcher.UI
             mTypeSim.Enabled = bEnable;
             mTypeObject.Enabled = bEnable;
             mTypePattern.Enabled = bEnable;
+            mLotsTabRadioButton.Enabled = bEnable;
             mRunwithoutCustomContent.Enabled = bEnable;
             // Array of all content items
             mContentView.Enabled = bEnable;

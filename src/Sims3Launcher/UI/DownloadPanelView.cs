@@ -242,9 +242,8 @@ namespace Sims3Launcher.UI
         }
 
         /// <summary>
-        /// Watcher-added items are subscribed only when they match the current filter, and are
-        /// added through AddItem with false. OnContentFileAdded_Invoke instead subscribes every
-        /// item and passes true.
+        /// Watcher-added items are subscribed whatever the current filter, and are added through
+        /// AddItem with false when they match it. OnContentFileAdded_Invoke passes true.
         /// </summary>
         private void OnContentFileAddedFromWatcher_Invoke(DownloadItem item)
         {            
@@ -254,9 +253,9 @@ namespace Sims3Launcher.UI
                 // Attempt to acquire a lock. The Boolean parameter/variable lockTaken will be set to true only if the lock was acquired.                	
                 Monitor.Enter(mAddItemLock, ref lockTaken);
 
+                item.OnSelectedChange += OnItemSelectedChange;
                 if (Utility.DoesFilterMatch(mDownloadTypeFilter, item))
                 {
-                    item.OnSelectedChange += OnItemSelectedChange;
                     AddItem(item);
                     UpdateUIControls();
                 }

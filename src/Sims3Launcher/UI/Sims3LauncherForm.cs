@@ -553,12 +553,14 @@ namespace Sims3Launcher.UI
                         string filepath = System.IO.Path.Combine(Application.StartupPath, "properties.txt");
                         if (System.IO.File.Exists(filepath))
                         {
-                            System.IO.FileStream fs = new FileStream(filepath, FileMode.Open, FileAccess.Read);
-                            System.IO.StreamReader sr = new StreamReader(fs);
-                            string buf = sr.ReadToEnd();
-                            Log.LogMessage(buf);
-                            mGameVersionLabel.Text =
-                                buf.Split(new Char[] { ' ', ' ' })[1];
+                            using (System.IO.FileStream fs = new FileStream(filepath, FileMode.Open, FileAccess.Read))
+                            using (System.IO.StreamReader sr = new StreamReader(fs))
+                            {
+                                string buf = sr.ReadToEnd();
+                                Log.LogMessage(buf);
+                                mGameVersionLabel.Text =
+                                    buf.Split(new Char[] { ' ', ' ' })[1];
+                            }
                         }
                         else
                         {
@@ -1422,7 +1424,12 @@ namespace Sims3Launcher.UI
         private void minimizeToolStripMenuItem_Click(object sender, EventArgs e)
         {
             WindowState = FormWindowState.Minimized;
-            HideinTaskBar();
+            // The resize handler has already hidden the window where minimizing resized it; a
+            // second hide would keep the blank page as the one to restore.
+            if (Visible)
+            {
+                HideinTaskBar();
+            }
         }
 
         private void trayContextMenu_Opening(object sender, CancelEventArgs e)

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using System.Collections.Generic;
+using System.Linq;
 using Sims3Launcher.Localization;
 using Sims3Launcher.UI.Controls;
 
@@ -174,6 +175,11 @@ namespace Sims3Launcher.UI
             {
                 this.mPatchLayoutPanel.SuspendLayout();
 
+                // The update controls of the last list are disposed as they are replaced.
+                foreach ( BaseUpdateControl oldCtrl in new List<BaseUpdateControl>( this.mPatchLayoutPanel.Controls.OfType<BaseUpdateControl>() ) )
+                {
+                    oldCtrl.Dispose();
+                }
                 this.mPatchLayoutPanel.Controls.Clear();
 
                 // add update controls:
@@ -444,6 +450,7 @@ namespace Sims3Launcher.UI
                 }
                 catch ( Exception )
                 {
+                    Utils.DisplayError( Strings.kError_PatchInstallStartError );
                 }
             }
         }

@@ -325,17 +325,19 @@ namespace Sims3Launcher.UI
                     {
                         MediaItem media = item as MediaItem;
                         // get name and description
-                        MediaDescriptionDialog dialog = new MediaDescriptionDialog(
-                            media.ContentName, media.Description, media.Thumbnail);
-                        if (dialog.ShowDialog(this) == DialogResult.OK)
+                        using (MediaDescriptionDialog dialog = new MediaDescriptionDialog(
+                            media.ContentName, media.Description, media.Thumbnail))
                         {
-                            media.ContentName = dialog.NameText;
-                            media.Description = dialog.DescText;
-                        }
-                        else
-                        {
-                            // for now, ignore any that don't provide this info.
-                            continue;
+                            if (dialog.ShowDialog(this) == DialogResult.OK)
+                            {
+                                media.ContentName = dialog.NameText;
+                                media.Description = dialog.DescText;
+                            }
+                            else
+                            {
+                                // for now, ignore any that don't provide this info.
+                                continue;
+                            }
                         }
                     }
                     ItemsToUpload.Add(item);

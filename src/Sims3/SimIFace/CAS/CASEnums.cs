@@ -293,11 +293,7 @@ namespace Sims3.SimIFace.CAS
         Jaw = 0x400u,
         Lower = 0x800u,
         Nostril = 0x1000u,
-        /// <summary>
-        /// Side has the same value as Front (0x200), and 0x2000 is unused, so Front and Side cannot
-        /// be told apart.
-        /// </summary>
-        Side = 0x200u,
+        Side = 0x2000u,
         Tip = 0x4000u,
         Upper = 0x8000u
     }
@@ -393,10 +389,10 @@ namespace Sims3.SimIFace.CAS
         Gear = 0x800u,
         Disguise = 0x1000u,
         /// <summary>
-        /// CategoryMask keeps the low 12 bits. OutfitCategoriesExtended uses bits from 0x100000
+        /// CategoryMask keeps the low 13 bits. OutfitCategoriesExtended uses bits from 0x100000
         /// upward, so the two can share one uint.
         /// </summary>
-        CategoryMask = 0xfffu,
+        CategoryMask = 0x1fffu,
         All = 0xffffffffu
     }
     [ComVisible(false)]

@@ -269,7 +269,7 @@ namespace Sims3Launcher.UI.Controls
 		{
 			// Tab and the arrow keys count as input keys, so they reach this control's key
 			// handling instead of moving focus.
-			switch (keyData)
+			switch (keyData & Keys.KeyCode)
 			{
 				case Keys.Tab:
 				case Keys.Left:
@@ -566,12 +566,11 @@ namespace Sims3Launcher.UI.Controls
 		/// <param name="e"></param>
 		private void BaseContentControl_MouseLeave(object sender, EventArgs e)
 		{
-			// This restores plain defaults, not SetStatus colours. An unselected, unchecked
-			// success row therefore loses its success background after hover.
+			// This restores the SetStatus colours, so an unselected, unchecked success row keeps
+			// its success background after hover.
 			if ((mContentItem != null) && (!mContentItem.Selected) && (!mContentItem.Checked))
 			{
-				SetBackColor(BaseGenericControl.kDefaultBackColor);
-				mLeftShadow.BackgroundImage = mDefaultLeftShadow;
+				SetStatus(mContentItem.CurStatus, mContentItem.Selected);
 			}
 		}
 

@@ -234,7 +234,7 @@ namespace Sims3Launcher.UI.Controls
         {
             return ( mTransferItem != null )
                    && ( ( mTransferItem.CurStatus != ContentItemBase.Status.kDisabled )
-                        || ( mTransferItem.CurStatus != ContentItemBase.Status.kSuccess ) );
+                        && ( mTransferItem.CurStatus != ContentItemBase.Status.kSuccess ) );
         }
         #endregion
 
@@ -687,10 +687,8 @@ namespace Sims3Launcher.UI.Controls
                 && ( mTransferItem.Selected == false )
                 && ( mTransferItem.Checked == false ) )
             {
-                // Leaving always restores the default background and shadow, whatever the status
-                // colour was before hovering.
-                SetBackColor( kDefaultBackColor );
-                mLeftShadow.BackgroundImage = mDefaultLeftShadow;
+                // Leaving restores the status colours that were shown before hovering.
+                SetStatus( mTransferItem.CurStatus, mTransferItem.Selected );
             }
         }
         #endregion

@@ -81,6 +81,10 @@ namespace Sims3Launcher.UI.Controls
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                moMousePressTimer.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -134,6 +138,8 @@ namespace Sims3Launcher.UI.Controls
             // on press.
             moMousePressTimer.Interval = 125;
             moMousePressTimer.Enabled = false;
+            // Elapsed is raised on this control's thread, where the value and thumb are changed.
+            moMousePressTimer.SynchronizingObject = this;
             moMousePressTimer.Elapsed += new System.Timers.ElapsedEventHandler(CustomScrollbar_TickElapsed);
 
             this.Width = UpArrowImage.Width;
@@ -272,7 +278,7 @@ namespace Sims3Launcher.UI.Controls
                 float percent = 0; 
                 if(nValidRange != 0)
                 {
-                    percent = (float)moValue / (float)nValidRange;
+                    percent = (float)(moValue - this.Minimum) / (float)nValidRange;
                     if (percent >= 1)
                     {
                         percent = 1;
@@ -586,7 +592,7 @@ namespace Sims3Launcher.UI.Controls
                 moValue = newValue;
             }
 
-            moThumbTop = (int) System.Math.Ceiling( (double)((float)moValue * (float)nValidTrackHeight / nValidRange) ); 
+            moThumbTop = (int) System.Math.Ceiling( (double)((float)(moValue - Minimum) * (float)nValidTrackHeight / nValidRange) ); 
 
 
             if (moOnScroll != null)
@@ -645,8 +651,8 @@ namespace Sims3Launcher.UI.Controls
             int nValidRange = this.Maximum - this.Minimum - LargeChange; // max scrolling value
             int nValidTrackHeight = nTrackHeight - nThumbHeight;        // max scrolling space
 
-            // Guards the division by nValidTrackHeight below.
-            if (nValidTrackHeight == 0)
+            // Guards the divisions by nValidTrackHeight and nValidRange below.
+            if (nValidTrackHeight <= 0 || nValidRange <= 0)
                 return;
 
             // One notch is 120 units of Delta. Example: a notch down gives Delta -120. With 3
@@ -683,9 +689,9 @@ namespace Sims3Launcher.UI.Controls
                 }
 
                 float percentValidTrack = (float)moThumbTop / (float)nValidTrackHeight;
-                // Example: thumb top 56 on a 204 px track with Maximum 100 and LargeChange 10
-                // gives 56 / 204 × 90 = 24.7, so Value becomes 24.
-                float legalValue = percentValidTrack * (this.Maximum - this.LargeChange);
+                // Example: thumb top 56 on a 204 px track with Minimum 0, Maximum 100 and
+                // LargeChange 10 gives 56 / 204 × 90 = 24.7, so Value becomes 24.
+                float legalValue = this.Minimum + percentValidTrack * nValidRange;
 
 
                 // update our value
@@ -743,7 +749,7 @@ namespace Sims3Launcher.UI.Controls
                 }
 
                 float percentValidTrack = (float)moThumbTop / (float)nValidTrackHeight;
-                float legalValue = percentValidTrack * (this.Maximum - this.LargeChange);
+                float legalValue = this.Minimum + percentValidTrack * (this.Maximum - this.Minimum - this.LargeChange);
 
                 moValue = (int)legalValue;
 

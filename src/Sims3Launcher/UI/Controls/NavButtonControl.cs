@@ -101,12 +101,12 @@ namespace Sims3Launcher.UI.Controls
                 if (Checked)
                 {
                     Utils.SetRegion(this, mCheckedRegion);
-                    Image = mCheckedImage;
+                    Image = mbNewDatafound ? mNewDataCheckedImage : mCheckedImage;
                 }
                 else
                 {
                     Utils.SetRegion(this, mDefaultRegion);
-                    Image = mDefaultImage;
+                    Image = mbNewDatafound ? mNewDataDefaultImage : mDefaultImage;
                 }
             }
         }

@@ -49,11 +49,11 @@ namespace Sims3Launcher.UI.Controls
                 (e.Shift && e.KeyCode == Keys.Insert))
             {
                 // Clipboard text that does not fit blocks the whole paste. No part of it is
-                // inserted.
+                // inserted: the key press that pastes is suppressed too.
                 if (Clipboard.ContainsData(DataFormats.Text) &&
                     IsTooWide(Clipboard.GetText()))
                 {
-                    e.Handled = true;
+                    e.SuppressKeyPress = true;
                 }
             }
             base.OnKeyDown(e);
@@ -84,11 +84,12 @@ namespace Sims3Launcher.UI.Controls
         {
             int msg = m.Msg;
 
-            // The message is answered here before the base TextBox sees it, so right-clicks have
-            // no effect on the control.
+            // The messages are answered here before the base TextBox sees them, so right-clicks
+            // have no effect on the control and no context menu opens.
             const int WM_RBUTTONDOWN = 0x0204;
+            const int WM_CONTEXTMENU = 0x007B;
 
-            if (msg == WM_RBUTTONDOWN)
+            if (msg == WM_RBUTTONDOWN || msg == WM_CONTEXTMENU)
             {
                 m.Result = IntPtr.Zero;
                 return;
@@ -109,18 +110,20 @@ namespace Sims3Launcher.UI.Controls
             float padding = (float)height;
             // A pixel-unit copy of the font, so that the em to line-spacing ratio produces a size
             // in pixels matching height.
-            Font currentFont = new Font(Font.FontFamily, Font.Size, Font.Style, GraphicsUnit.Pixel);
-            if (padding < 8.0f)
-                padding = 8.0f;
+            using (Font currentFont = new Font(Font.FontFamily, Font.Size, Font.Style, GraphicsUnit.Pixel))
+            {
+                if (padding < 8.0f)
+                    padding = 8.0f;
 
-            float emHeight = currentFont.FontFamily.GetEmHeight(currentFont.Style);
-            float lineSpacing = currentFont.FontFamily.GetLineSpacing(currentFont.Style);
-            float newSize = (padding - 7) * emHeight / lineSpacing;
+                float emHeight = currentFont.FontFamily.GetEmHeight(currentFont.Style);
+                float lineSpacing = currentFont.FontFamily.GetLineSpacing(currentFont.Style);
+                float newSize = (padding - 7) * emHeight / lineSpacing;
 
-            Font = new Font(currentFont.FontFamily,
-                newSize,
-                currentFont.Style,
-                GraphicsUnit.Pixel);
+                Font = new Font(currentFont.FontFamily,
+                    newSize,
+                    currentFont.Style,
+                    GraphicsUnit.Pixel);
+            }
 
         }
 
@@ -156,7 +159,8 @@ namespace Sims3Launcher.UI.Controls
 
                 sb.Insert(SelectionStart, newStr);
 
-                StringFormat format = System.Drawing.StringFormat.GenericDefault;
+                // A copy, so the NoWrap flag set below does not stay on the shared generic format.
+                StringFormat format = new StringFormat(System.Drawing.StringFormat.GenericDefault);
                 float lineHeight = Font.GetHeight(g);
                 if (!Multiline)
                 {
