@@ -1313,12 +1313,22 @@ namespace Sims3Launcher
             }
             
             // Each added item gets a progress subscription, which DeleteUploadItem removes. The
-            // list is changed under its lock, as the watcher and scan threads share it.
-            item.OnProgressChange += OnUploadTransferProgress;
+            // list is changed under its lock, as the watcher and scan threads share it, and a file
+            // both of them find is listed once.
+            bool bAdded = false;
             lock (mUploadItems)
             {
-                mUploadItems.Add(item);
+                if (!mUploadItems.Contains(item))
+                {
+                    mUploadItems.Add(item);
+                    bAdded = true;
+                }
             }
+            if (!bAdded)
+            {
+                return false;
+            }
+            item.OnProgressChange += OnUploadTransferProgress;
             if (OnUploadItemUpdate != null)
             {                
                 OnUploadItemUpdate(item, new ItemUpdateEventArgs(UpdateEventType.kAdded));

@@ -35,5 +35,33 @@ namespace Sims3Launcher.Tests
                 }
             });
         }
+
+        [Fact]
+        public void ScrollbarKeepsItsThumbAndValueWithinItsRange()
+        {
+            mLauncher.OnUI(() =>
+            {
+                using (CustomScrollbar bar = new CustomScrollbar())
+                {
+                    bar.Height = 300;
+                    bar.Minimum = 10;
+                    bar.Maximum = 110;
+                    bar.LargeChange = 10;
+                    bar.Value = 10;
+                    Assert.Equal(0, Launcher.Field<int>(bar, "moThumbTop"));
+
+                    // The wheel turned far up, then far down.
+                    bar.CustomScrollbar_MouseWheel(bar, new MouseEventArgs(MouseButtons.None, 0, 0, 0, 6000));
+                    Assert.Equal(10, bar.Value);
+                    bar.CustomScrollbar_MouseWheel(bar, new MouseEventArgs(MouseButtons.None, 0, 0, 0, -6000));
+                    Assert.Equal(100, bar.Value);
+
+                    // A list that fits leaves nothing to scroll.
+                    bar.Maximum = 20;
+                    bar.CustomScrollbar_MouseWheel(bar, new MouseEventArgs(MouseButtons.None, 0, 0, 0, -120));
+                    Assert.Equal(100, bar.Value);
+                }
+            });
+        }
     }
 }

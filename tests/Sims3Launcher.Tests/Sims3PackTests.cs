@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using Sims3Launcher;
 using Xunit;
 
@@ -43,6 +45,10 @@ namespace Sims3Launcher.Tests
 
             Sims3Pack.Metadata metadata = new Sims3Pack.Metadata();
             metadata.NoOfThumbs = 1;
+            // Written where a comma separates decimals, read back where a point does.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            metadata.VideoLength = 2.5f;
 
             Sims3Pack writePack = new Sims3Pack();
             Assert.True(writePack.Open(packPath, Sims3Pack.AccessMode.kWriteAccess));
@@ -53,6 +59,7 @@ namespace Sims3Launcher.Tests
             Assert.True(writePack.AddThumbnail(WriteFile("clip.png", thumb), "guid-thumb"));
             Assert.True(writePack.GenerateArchiveFile());
             writePack.Close();
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 
             // uint32 7, "TS3Pack", version 1.1, uint32 manifest length, the manifest, then the data.
             byte[] file = File.ReadAllBytes(packPath);
@@ -73,12 +80,34 @@ namespace Sims3Launcher.Tests
             Assert.Equal("guid-video", videoEntry.PackageId);
             Assert.False(videoEntry.IsThumbnail);
             Assert.Equal(1u, videoEntry.Metadata.NoOfThumbs);
+            Assert.Equal(2.5f, videoEntry.Metadata.VideoLength);
             Assert.Equal(video, Extract(readPack, videoEntry));
 
             Sims3Pack.FileEntry thumbEntry = readPack.FileEntries[1];
             Assert.True(thumbEntry.IsThumbnail);
             Assert.Equal(thumb, Extract(readPack, thumbEntry));
             Assert.NotEqual(videoEntry.CRC, thumbEntry.CRC);
+            readPack.Close();
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
+
+        [Fact]
+        public void EntryCutShortByTheEndOfTheFileIsRefused()
+        {
+            string packPath = Path.Combine(mDir, "cut.Sims3Pack");
+            Sims3Pack writePack = new Sims3Pack();
+            Assert.True(writePack.Open(packPath, Sims3Pack.AccessMode.kWriteAccess));
+            Assert.True(writePack.AddFile(WriteFile("data.bin", new byte[1000]), "guid-data", ContentType.kObject));
+            Assert.True(writePack.GenerateArchiveFile());
+            writePack.Close();
+            using (FileStream file = new FileStream(packPath, FileMode.Open))
+            {
+                file.SetLength(file.Length - 10);
+            }
+
+            Sims3Pack readPack = new Sims3Pack();
+            Assert.True(readPack.Open(packPath, Sims3Pack.AccessMode.kReadAccess));
+            Assert.False(readPack.ExtractFile(readPack.FileEntries[0], new MemoryStream()));
             readPack.Close();
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -140,6 +142,40 @@ namespace Sims3Launcher.Tests
                 File.Delete(uploadedPack);
                 File.Delete(avi);
                 File.Delete(convertedAvi);
+            }
+        }
+
+        [Fact]
+        public void ScreenshotUploadsAsAJpegAndStaysListedOnceWhenRenamed()
+        {
+            string folder = MediaManager.Instance.ScreenshotsFolder;
+            string shot = Path.Combine(folder, "Test Shot.jpg");
+            string before = Path.Combine(folder, "Test Before.jpg");
+            string renamed = Path.Combine(folder, "Test Renamed.jpg");
+            string convertedShot = Path.Combine(folder, "Converted", "Test Shot.jpg");
+            using (Bitmap bitmap = new Bitmap(200, 100))
+            {
+                bitmap.Save(shot, ImageFormat.Jpeg);
+                bitmap.Save(before, ImageFormat.Jpeg);
+            }
+            try
+            {
+                LogInAsThePage();
+                UploadFromThePanel(shot);
+                Accept<MediaDescriptionDialog>(dialog => { });
+                mLauncher.WaitFor(() => Item(convertedShot) != null && Item(shot) == null);
+                string stored = Directory.GetFiles(Path.Combine(mServer.Folder, "uploads"), "*.jpg", SearchOption.AllDirectories).Single();
+                Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(stored).Take(2).ToArray());
+
+                File.Move(before, renamed);
+                mLauncher.WaitFor(() => Item(renamed) != null && Item(before) == null);
+                Assert.True(MediaManager.IsMediaItem("Clip.AVI"));
+            }
+            finally
+            {
+                File.Delete(before);
+                File.Delete(renamed);
+                File.Delete(convertedShot);
             }
         }
 
