@@ -1280,6 +1280,12 @@ namespace Sims3Launcher
             try
             {
                 FileInfo file = new FileInfo(filePath);
+                // Videos and screenshots, as the media watchers report them on a rename, are
+                // media items rather than archives.
+                if (MediaManager.IsMediaItem(file))
+                {
+                    return AddUploadItem(MediaManager.GetMediaItem(file));
+                }
                 TransferState state = TransferState.kReadyToUpload;
 
                 // The folder test ignores case, so a pack sitting directly in the Uploaded folder
@@ -1945,19 +1951,11 @@ namespace Sims3Launcher
 
         private void OnUploadableFileRenamed(object sender, RenamedEventArgs e)
         {
-            // A rename is handled as a removal of the old path and an add of the new one, as a
-            // media item in the media folders.
+            // A rename is handled as a removal of the old path and an add of the new one.
             if (e.ChangeType == WatcherChangeTypes.Renamed)
             {
                 DeleteUploadItem(e.OldFullPath);
-                if (MediaManager.IsMediaItem(e.FullPath))
-                {
-                    AddUploadItem(MediaManager.GetMediaItem(new FileInfo(e.FullPath)));
-                }
-                else
-                {
-                    AddUploadItem(e.FullPath);
-                }
+                AddUploadItem(e.FullPath);
             }
         }
 
