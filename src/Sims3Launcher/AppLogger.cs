@@ -44,9 +44,7 @@ namespace Sims3Launcher
         /// </summary>
         public void LogMessage(string message, Exception ex)
         {
-            string fullWinException = String.Format("{0}\n{1}\n{2}\n", message, ex.ToString(), ex.StackTrace);
-
-            LogMessage(fullWinException);
+            LogMessage(String.Format("{0}\n{1}\n{2}\n", message, ex.ToString(), ex.StackTrace));
         }
 
         /// <summary>
