@@ -952,12 +952,12 @@ namespace Sims3Launcher
         /// </summary>
         private void VideoConversionCallback_Handler(UInt32 curFrame, UInt32 totalFrames)
         {
-            float percent = (float)0.0;
+            float percent = 0.0f;
             // With a zero frame total the percent stays 0 instead of dividing by zero. For
             // example, 150 of 600 frames gives 25.
             if (totalFrames > 0)
             {
-                percent = ((float)curFrame / (float)totalFrames) * (float)100.0;
+                percent = ((float)curFrame / totalFrames) * 100.0f;
             }
 
             UpdateProgress((int)curFrame, (int)totalFrames, (int)percent);
