@@ -1481,14 +1481,7 @@ namespace Sims3Launcher
         /// </summary>
         internal string GetUserDataPath(ref string exportsFolder, ref string importsFolder, ref string teleFileName)
         {
-            string exportsDir = null;
-            string importsDir = null;
-            string telName = null;
-            string result = GetUserDataPath_Wrap(out importsDir, out exportsDir, out telName);
-            exportsFolder = exportsDir;
-            importsFolder = importsDir;
-            teleFileName = telName;
-            return result;
+            return GetUserDataPath_Wrap(out importsFolder, out exportsFolder, out teleFileName);
         }
 
         public string GetInstalledWorldsPath()

@@ -281,12 +281,10 @@ namespace Sims3Launcher
 
             if (IsAnyEPorSPInstalled())
             {
-                ProductInfo pinfo = GetCurrentProductInfo();
-                mInstalledProducts.Add(pinfo);
+                mInstalledProducts.Add(GetCurrentProductInfo());
             }
 
-            ProductInfo pinfo2 = GetBaseGameInfo();
-            mInstalledProducts.Add(pinfo2);
+            mInstalledProducts.Add(GetBaseGameInfo());
 
             ProductInfo wbInfo = new ProductInfo();
             if (GetWBInfo(ref wbInfo))

@@ -141,8 +141,7 @@ namespace Sims3Launcher
             InternetGetConnectedStateFlags flags;
             // Reports whether Windows has a modem, LAN or proxy connection configured. The flags
             // are ignored, and a true result does not prove that a remote server is reachable.
-            bool rtn = InternetGetConnectedState( out flags, 0 );
-            return rtn;
+            return InternetGetConnectedState( out flags, 0 );
         }
 
         public static bool ContainsInvalidFilenameChars( string filename )
