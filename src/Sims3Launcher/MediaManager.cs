@@ -151,11 +151,11 @@ namespace Sims3Launcher
             public IntPtr mpCallbackClass;
 
             /// <summary>
-            /// These DefaultValue attributes mirror the kDef constants and should be kept in step
-            /// with them.
+            /// These DefaultValue attributes name the kDef constants, so they stay in step with the
+            /// defaults.
             /// </summary>
             [System.ComponentModel.Category("Video Settings")]
-            [System.ComponentModel.DefaultValue(4000000L)]
+            [System.ComponentModel.DefaultValue(kDefBitRate)]
             [System.ComponentModel.Browsable(true)]
             public uint BitRate 
             { 
@@ -200,7 +200,7 @@ namespace Sims3Launcher
             }
 
             [System.ComponentModel.Category("Video Settings")]
-            [System.ComponentModel.DefaultValue(10000L)]
+            [System.ComponentModel.DefaultValue(kDefQuality)]
             [System.ComponentModel.Browsable(true)]
             public uint Quality 
             { 
@@ -215,7 +215,7 @@ namespace Sims3Launcher
             }
 
             [System.ComponentModel.Category("Video Settings")]
-            [System.ComponentModel.DefaultValue(10L)]
+            [System.ComponentModel.DefaultValue(kDefSpeed)]
             [System.ComponentModel.Browsable(true)]
             public uint Speed 
             { 
@@ -230,7 +230,7 @@ namespace Sims3Launcher
             }
 
             [System.ComponentModel.Category("Video Settings")]
-            [System.ComponentModel.DefaultValue(30.0f)]
+            [System.ComponentModel.DefaultValue(kDefFps)]
             [System.ComponentModel.Browsable(true)]
             public float Fps 
             { 
@@ -245,7 +245,7 @@ namespace Sims3Launcher
             }
 
             [System.ComponentModel.Category("Video Settings")]
-            [System.ComponentModel.DefaultValue(25.0f)]
+            [System.ComponentModel.DefaultValue(kDefKeyFrameRate)]
             [System.ComponentModel.Browsable(true)]
             public float KeyFrameRate 
             { 
@@ -260,7 +260,7 @@ namespace Sims3Launcher
             }
 
             [System.ComponentModel.Category("Video Settings")]
-            [System.ComponentModel.DefaultValue(-0.5f)]
+            [System.ComponentModel.DefaultValue(kDefFilterWeight)]
             [System.ComponentModel.Browsable(true)]
             public float FilterWeight 
             { 
