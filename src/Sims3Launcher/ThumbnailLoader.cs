@@ -159,12 +159,12 @@ namespace Sims3Launcher
             // Open Sims3Pack and get the first thumbnail
             byte[] thumbnail = null;
             Sims3Pack.FileEntry thumbnailEntry = null;
-            Sims3Pack scn = new Sims3Pack();
-            if (scn.Open(filePath, Sims3Pack.AccessMode.kReadAccess))
+            Sims3Pack sims3Pack = new Sims3Pack();
+            if (sims3Pack.Open(filePath, Sims3Pack.AccessMode.kReadAccess))
             {
                 try
                 {
-                    foreach (Sims3Pack.FileEntry entry in scn.FileEntries)
+                    foreach (Sims3Pack.FileEntry entry in sims3Pack.FileEntries)
                     {
                         if (entry.IsThumbnail)
                         {
@@ -178,7 +178,7 @@ namespace Sims3Launcher
                         // failed extract returns null rather than a partly filled array.
                         thumbnail = new byte[thumbnailEntry.FileSize];
                         MemoryStream dataStream = new MemoryStream(thumbnail);
-                        if (!scn.ExtractFile(thumbnailEntry, dataStream))
+                        if (!sims3Pack.ExtractFile(thumbnailEntry, dataStream))
                         {
                             thumbnail = null;
                         }
@@ -186,7 +186,7 @@ namespace Sims3Launcher
                 }
                 finally
                 {
-                    scn.Close();
+                    sims3Pack.Close();
                 }
             }
             return thumbnail;
@@ -202,12 +202,12 @@ namespace Sims3Launcher
             // Open Sims3Pack and get the first screenshot
             byte[] thumbnail = null;
             Sims3Pack.FileEntry thumbnailEntry = null;
-            Sims3Pack scn = new Sims3Pack();
-            if (scn.Open(filePath, Sims3Pack.AccessMode.kReadAccess))
+            Sims3Pack sims3Pack = new Sims3Pack();
+            if (sims3Pack.Open(filePath, Sims3Pack.AccessMode.kReadAccess))
             {
                 try
                 {
-                    foreach (Sims3Pack.FileEntry entry in scn.FileEntries)
+                    foreach (Sims3Pack.FileEntry entry in sims3Pack.FileEntries)
                     {
                         if (entry.Type == ContentType.kScreenShotImage)
                         {
@@ -219,7 +219,7 @@ namespace Sims3Launcher
                     {
                         thumbnail = new byte[thumbnailEntry.FileSize];
                         MemoryStream dataStream = new MemoryStream(thumbnail);
-                        if (!scn.ExtractFile(thumbnailEntry, dataStream))
+                        if (!sims3Pack.ExtractFile(thumbnailEntry, dataStream))
                         {
                             thumbnail = null;
                         }
@@ -227,7 +227,7 @@ namespace Sims3Launcher
                 }
                 finally
                 {
-                    scn.Close();
+                    sims3Pack.Close();
                 }
             }
             return thumbnail;
