@@ -2083,9 +2083,9 @@ namespace Sims3Launcher
 
         private void OnUploadTransferProgress(object sender, TransferProgressEventArgs e)
         {
-            UploadItem dlItem = sender as UploadItem;
+            UploadItem ulItem = sender as UploadItem;
 
-            if (null == dlItem)
+            if (null == ulItem)
             {
                 Log.LogMessage("Error on upload xfer progress, null item");
                 return;
@@ -2094,7 +2094,7 @@ namespace Sims3Launcher
             // shows as 30%, and transfer at 60% shows as 30 + 50 = 80%. Integer division drops the
             // half, so 75% shows as 37.
             int transferPercentage = e.PercentageTransferred;
-            if(dlItem is MediaItem)
+            if(ulItem is MediaItem)
             {
                 // since there are two steps for media upload, the progress bar needs to show 50%
                 // when conversion is done and 100% when xfr is done.
@@ -2102,13 +2102,13 @@ namespace Sims3Launcher
                 transferPercentage /= 2;
                 // Only the transfer step gets the 50-point offset. Any other state, including
                 // conversion, stays in the 0-50 range.
-                if (dlItem.XferState == TransferState.kUploading)
+                if (ulItem.XferState == TransferState.kUploading)
                 {                    
                     transferPercentage += 50;
                 }
             }
 
-            dlItem.XferProgress = transferPercentage;
+            ulItem.XferProgress = transferPercentage;
         }
 
         // update the values of the current download item transfer
