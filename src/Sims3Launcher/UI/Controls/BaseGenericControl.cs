@@ -11,21 +11,21 @@ namespace Sims3Launcher.UI.Controls
 	{
 		#region declarations
 
-		protected static readonly Color kDefaultTextColor = Color.FromArgb ((int)((byte)0), (int)((byte)0), (int)((byte)0));
-		protected static readonly Color kDefaultBackColor = Color.FromArgb ((int)((byte)210), (int)((byte)235), (int)((byte)247));
+		protected static readonly Color kDefaultTextColor = Color.FromArgb (0, 0, 0);
+		protected static readonly Color kDefaultBackColor = Color.FromArgb (210, 235, 247);
 
 		protected static readonly Color kSuccessBackColor = BaseGenericControl.kDefaultBackColor;
-		protected static readonly Color kSuccessTextColor = Color.FromArgb ((int)((byte)122), (int)((byte)150), (int)((byte)168));
+		protected static readonly Color kSuccessTextColor = Color.FromArgb (122, 150, 168);
 
-		protected static readonly Color kFailureBackColor = Color.FromArgb ((int)((byte)255), (int)((byte)219), (int)((byte)219));
+		protected static readonly Color kFailureBackColor = Color.FromArgb (255, 219, 219);
 		/// <summary>
 		/// Failure rows reuse the success text color, so only the back color tells the two states
 		/// apart.
 		/// </summary>
 		protected static readonly Color kFailureTextColor = BaseGenericControl.kSuccessTextColor;
 
-		protected static readonly Color kSelectedBackColor = Color.FromArgb ((int)((byte)254), (int)((byte)248), (int)((byte)180));
-		protected static readonly Color kHighlightedBackColor = Color.FromArgb ((int)((byte)230), (int)((byte)244), (int)((byte)251));
+		protected static readonly Color kSelectedBackColor = Color.FromArgb (254, 248, 180);
+		protected static readonly Color kHighlightedBackColor = Color.FromArgb (230, 244, 251);
 
 		/// <summary>
 		/// Instance fields, so each row holds its own references to the shadow images.
