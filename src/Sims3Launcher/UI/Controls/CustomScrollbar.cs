@@ -284,7 +284,7 @@ namespace Sims3Launcher.UI.Controls
                         percent = 1;
                     }
                 }
-                float nLocation = (float) percent * nValidTrackHeight;
+                float nLocation = percent * nValidTrackHeight;
                 moThumbTop = (int)nLocation;
                 Invalidate();
             }
@@ -660,7 +660,7 @@ namespace Sims3Launcher.UI.Controls
             // 90 this is 56.1, so the thumb moves 56 px.
             float fLine = -e.Delta * SystemInformation.MouseWheelScrollLines / 120f;
             
-            int offset = (int) Convert.ToInt32(fLine * this.Font.Size * ((float)nValidTrackHeight / (float)nValidRange));
+            int offset = Convert.ToInt32(fLine * this.Font.Size * ((float)nValidTrackHeight / (float)nValidRange));
             // A small Delta that rounds to 0 still moves the thumb 1 px in the wheel's direction.
             if (offset == 0)
             {
@@ -785,7 +785,7 @@ namespace Sims3Launcher.UI.Controls
                 int nTop = moThumbTop;
                 nTop += UpArrowImage.Height;
                 Rectangle thumbRectangle = new Rectangle(0, nTop, this.Width, nThumbHeight);
-                ThumbMiddleImage = thumbRectangle.Contains(pos) ? Resources.launcher_scrollbar_thumb_over : Resources.launcher_scrollbar_thumb; ;
+                ThumbMiddleImage = thumbRectangle.Contains(pos) ? Resources.launcher_scrollbar_thumb_over : Resources.launcher_scrollbar_thumb;
 
                	 //Up arrow over state
 				Rectangle upArrowRectangle = new Rectangle(
