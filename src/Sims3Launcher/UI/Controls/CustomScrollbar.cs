@@ -727,12 +727,11 @@ namespace Sims3Launcher.UI.Controls
                 thumbHeight = CustomScrollbar.kThumbDefaultHeight;
             }
 
-            int mouseClickPoint = mnClickPoint;
             int nValidTrackHeight = nTrackHeight - nThumbHeight;
             if (moThumbDown && nValidRange > 0 && nValidTrackHeight > 0)
             {
 
-                int topPos = y - (UpArrowImage.Height + mouseClickPoint);
+                int topPos = y - (UpArrowImage.Height + mnClickPoint);
                 
                 // cap the thumbposition if it goes past the edges of the track
                 if (topPos < 0)
@@ -745,7 +744,7 @@ namespace Sims3Launcher.UI.Controls
                 }
                 else
                 {
-                    moThumbTop = y - (UpArrowImage.Height + mouseClickPoint);
+                    moThumbTop = y - (UpArrowImage.Height + mnClickPoint);
                 }
 
                 float percentValidTrack = (float)moThumbTop / (float)nValidTrackHeight;
