@@ -107,7 +107,7 @@ namespace Sims3Launcher.UI.Controls
         {
             // trim height by 7 pixels ( 3 px for margins/control spacing + 4 border width)
             // & set our minimum at 8px to avoid div by 0.
-            float padding = (float)height;
+            float padding = height;
             // A pixel-unit copy of the font, so that the em to line-spacing ratio produces a size
             // in pixels matching height.
             using (Font currentFont = new Font(Font.FontFamily, Font.Size, Font.Style, GraphicsUnit.Pixel))
