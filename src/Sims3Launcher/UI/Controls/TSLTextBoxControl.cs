@@ -107,17 +107,17 @@ namespace Sims3Launcher.UI.Controls
         {
             // trim height by 7 pixels ( 3 px for margins/control spacing + 4 border width)
             // & set our minimum at 8px to avoid div by 0.
-            float padding = height;
+            float paddedHeight = height;
             // A pixel-unit copy of the font, so that the em to line-spacing ratio produces a size
             // in pixels matching height.
             using (Font currentFont = new Font(Font.FontFamily, Font.Size, Font.Style, GraphicsUnit.Pixel))
             {
-                if (padding < 8.0f)
-                    padding = 8.0f;
+                if (paddedHeight < 8.0f)
+                    paddedHeight = 8.0f;
 
                 float emHeight = currentFont.FontFamily.GetEmHeight(currentFont.Style);
                 float lineSpacing = currentFont.FontFamily.GetLineSpacing(currentFont.Style);
-                float newSize = (padding - 7) * emHeight / lineSpacing;
+                float newSize = (paddedHeight - 7) * emHeight / lineSpacing;
 
                 Font = new Font(currentFont.FontFamily,
                     newSize,
