@@ -21,8 +21,8 @@ namespace Sims3Launcher
         /// </summary>
         private const int kVisibleItemsRange = 4;
 
-        // Must match with the UserControl's design properties (BaseTransferControl.Location,
-        // BaseContentImageControl.Location, BaseContentTextControl.Location, SmallStatusControl.Location).
+        // Must match with the UserControl's design properties (BaseTransferControl.Size,
+        // BaseContentControl.Size).
         private const int kItemHeight = 67;
 
         // If this is higher, than the ScrollMaximum will need to be adjusted.
