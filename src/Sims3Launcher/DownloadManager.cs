@@ -1348,7 +1348,7 @@ namespace Sims3Launcher
                             while ((bw == null || !bw.CancellationPending) && bytesToRead > 0 &&
                                 (bytesRead = dlStreamReader.Read(dataBuf, 0, (int)bytesToRead)) > 0)
                             {
-                                downloadedBytes += (long)bytesRead;
+                                downloadedBytes += bytesRead;
                                 fileLen -= bytesRead;
 
                                 // Example: a 10000-byte entry reads 4096, 4096 and then 1808
@@ -1362,7 +1362,7 @@ namespace Sims3Launcher
                                 // The multiplication is done in long so large transfers don't
                                 // overflow before dividing. downloadSize was checked above to be >
                                 // 0, so the division is defined.
-                                int progressPercentage = (int)(((long)downloadedBytes * (long)100) / downloadSize);
+                                int progressPercentage = (int)((downloadedBytes * 100) / downloadSize);
                                 // bw is used without a null check here, although the loop
                                 // condition allows bw to be null. This method is only reached
                                 // through the BackgroundWorker DoWork handler, which passes the
@@ -1384,7 +1384,7 @@ namespace Sims3Launcher
                                     // size. With 4096-byte reads this is usually the first read.
                                     // If an entry is never longer than the record size, its bytes
                                     // stay in firstFourK and are never written.
-                                    if (firstFourK.Length > (long)ContentManager.Instance.DBPPHeaderRecordSize)
+                                    if (firstFourK.Length > ContentManager.Instance.DBPPHeaderRecordSize)
                                     {
                                         // Transform the dbpp header entry into a dbce header entry
                                         byte[] headerArray = firstFourK.ToArray();
@@ -1628,14 +1628,14 @@ namespace Sims3Launcher
                             // length limit is needed.
                             while ((bw == null || !bw.CancellationPending) && (bytesRead = httpStream.Read(dataBuf, 0, dataBuf.Length)) > 0)
                             {
-                                downloadedBytes += (long)bytesRead;
+                                downloadedBytes += bytesRead;
 
                                 // The divisor is the sum of the manifest FileSize values of the
                                 // entries being fetched. totalSizeNeeded was checked to be
                                 // non-zero earlier, so the division is defined. If the servers
                                 // send more bytes than the manifest lists, the percentage can go
                                 // above 100.
-                                int progressPercentage = (int)(((long)downloadedBytes * (long)100) / totalSizeNeeded);
+                                int progressPercentage = (int)((downloadedBytes * 100) / totalSizeNeeded);
                                 bw.ReportProgress(progressPercentage, dlItem);
                                 dlItem.UpdateTransferProgress(downloadedBytes, totalSizeNeeded, progressPercentage);
 
@@ -1646,7 +1646,7 @@ namespace Sims3Launcher
                                     // entry is written until more than DBPPHeaderRecordSize bytes
                                     // are buffered. The whole buffered block is then written at
                                     // once, so the data after the header keeps its position.
-                                    if (firstFourK.Length > (long)ContentManager.Instance.DBPPHeaderRecordSize)
+                                    if (firstFourK.Length > ContentManager.Instance.DBPPHeaderRecordSize)
                                     {
                                         // Transform the dbpp header entry into a dbce header entry
                                         byte[] headerArray = firstFourK.ToArray();
@@ -2217,11 +2217,11 @@ namespace Sims3Launcher
                         // bytes actually handed to the request stream.
                         httpStream.Flush();
 
-                        uploadedBytes += (long)bytesRead;
+                        uploadedBytes += bytesRead;
                         // totalSize includes the part header bytes, so it is greater than 0
                         // whenever there is at least one entry. With an empty fileDataArray no
                         // progress is reported, so this division never runs.
-                        int progressPercentage = (int)(((long)uploadedBytes * (long)100) / totalSize);
+                        int progressPercentage = (int)((uploadedBytes * 100) / totalSize);
                         bw.ReportProgress(progressPercentage, ulItem);
                         ulItem.UpdateTransferProgress(uploadedBytes, totalSize, progressPercentage);
                     }
