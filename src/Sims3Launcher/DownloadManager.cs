@@ -400,7 +400,7 @@ namespace Sims3Launcher
                 string allowInvalidCerts = Config.GetEntry("SimsMedievalLauncher", "AcceptAllCerts", "0");
                 if ("1".CompareTo(allowInvalidCerts) == 0)
                 {
-                    ServicePointManager.ServerCertificateValidationCallback = IgnoreCertificateErrorHandler;
+                    ServicePointManager.ServerCertificateValidationCallback = CertificateValidationHandler;
                 }
 
                 //Web service timeout:
@@ -2417,7 +2417,7 @@ namespace Sims3Launcher
         /// <param name="chain">certificate authority chain</param>
         /// <param name="sslPolicyErrors">list of ssl errors</param>
         /// <returns>true only if the certificate has no policy errors</returns>
-        private bool IgnoreCertificateErrorHandler(
+        private bool CertificateValidationHandler(
                                  object sender,
                                  X509Certificate certificate,
                                  X509Chain chain,
