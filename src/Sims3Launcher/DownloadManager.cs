@@ -26,7 +26,7 @@ namespace Sims3Launcher
         public event UploadsCompleteHandler OnUploadsComplete;
 
         /// <summary>
-        /// Wraps a DownloadQueueItem and its metadata.
+        /// Wraps a file entry to download and the URL it is downloaded from.
         /// </summary>
         private class DownloadFileParamData
         {
