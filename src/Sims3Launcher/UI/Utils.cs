@@ -205,12 +205,12 @@ namespace Sims3Launcher.UI
 
             foreach (EnableUpdateArgs item in selectedItems)
             {
-                string tmpFile = "0";
+                string enabledFlag = "0";
                 if (item.Enabled)
                 {
-                    tmpFile = "1";
+                    enabledFlag = "1";
                 }
-                string str = string.Format("{0} {1}", item.PackageId, tmpFile);
+                string str = string.Format("{0} {1}", item.PackageId, enabledFlag);
 
                 if (str != null)
                 {
