@@ -1455,10 +1455,10 @@ namespace Sims3Launcher.UI
         public delegate bool EnumWindowsCallback(int hwnd, int lParam);
 
         [DllImport("user32.dll")]
-        public static extern int EnumWindows(EnumWindowsCallback x, int y);
+        public static extern int EnumWindows(EnumWindowsCallback callback, int lParam);
 
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        public static extern void GetWindowText(int h, StringBuilder s, int nMaxCount);
+        public static extern void GetWindowText(int hWnd, StringBuilder text, int nMaxCount);
 
         [DllImport("user32.dll")]
         public static extern IntPtr PostMessage(IntPtr hWnd, int msg, int wParam, int lParam);
