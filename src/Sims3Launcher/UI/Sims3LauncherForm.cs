@@ -1241,10 +1241,6 @@ namespace Sims3Launcher.UI
         {
             get
             {
-                const int CS_DBLCLKS = 8;
-                const int WS_MINIMIZEBOX = 0x00020000;  // Winuser.h
-                const int WS_CLIPCHILDREN = 0x02000000;
-                const int WS_SYSMENU = 0x00080000;
                 CreateParams cp = base.CreateParams;
                 cp.Style = (WS_CLIPCHILDREN | WS_MINIMIZEBOX | WS_SYSMENU);
                 cp.ClassStyle = CS_DBLCLKS;
