@@ -593,8 +593,7 @@ namespace Sims3Launcher.UI
             Utils.HandleCheckBoxCheckChanged(sender, e, true);
 
             // save state for future sessions, excluding BaseGame install time
-            AppSettings settings = AppSettings.Instance;
-            settings.CustomContentDisabled = mRunwithoutCustomContent.Checked;
+            AppSettings.Instance.CustomContentDisabled = mRunwithoutCustomContent.Checked;
         }
 
         private void mRunWithoutCustomContent_MouseEnter(object sender, EventArgs e)

@@ -446,8 +446,7 @@ namespace Sims3Launcher.UI
                 return;
             }
 
-            List<SoftwareUpdateData> patches;
-            patches = pm.PatchList;
+            List<SoftwareUpdateData> patches = pm.PatchList;
             if (patches.Count > 0 && args.IsGameClientUpdate &&
                  AppSettings.Instance.UpdateMode == SoftwareUpdateMode.kPrompt)
             {
@@ -934,8 +933,7 @@ namespace Sims3Launcher.UI
             {
                 if (null != e.ResultMessage && !String.IsNullOrEmpty(e.ResultMessage.FriendlyMessage))
                 {
-                    string status = e.ResultMessage.FriendlyMessage;
-                    e.Item.StatusText = status;
+                    e.Item.StatusText = e.ResultMessage.FriendlyMessage;
                     return;
                 }
 
@@ -1022,8 +1020,7 @@ namespace Sims3Launcher.UI
                 // WARNING!!!: MUST copy message contents immediately, since the structure is released on return
 
                 // take the command line and handle it outside the OS msg handling pipeline (we don't want to block another app)
-                Win32.COPYDATASTRUCT cds = new Win32.COPYDATASTRUCT();
-                cds = (Win32.COPYDATASTRUCT) Marshal.PtrToStructure(msg.LParam, typeof (Win32.COPYDATASTRUCT));
+                Win32.COPYDATASTRUCT cds = (Win32.COPYDATASTRUCT) Marshal.PtrToStructure(msg.LParam, typeof (Win32.COPYDATASTRUCT));
 
                 if (cds.cbData > 0)
                 {
@@ -1120,8 +1117,7 @@ namespace Sims3Launcher.UI
             else // if main was not shown on taskbar just move popup windows to front once
                  // dragged.
             {
-                EnumWindowsCallback callback;
-                callback = delegate(int hwnd, int lParam)
+                EnumWindowsCallback callback = delegate(int hwnd, int lParam)
                 {
                     StringBuilder buf = new StringBuilder(1024);
                     GetWindowText(hwnd, buf, buf.Capacity);

@@ -124,8 +124,7 @@ namespace Sims3Launcher.UI
 
         private static bool IsPatchAvailable( List<SoftwareUpdateData> patchList )
         {
-            bool rtnValue = ( null != patchList && ( patchList.Count >= 1 ) );
-            return rtnValue;
+            return ( null != patchList && ( patchList.Count >= 1 ) );
         }
 
         private bool IsAnyPatchItemChecked()
