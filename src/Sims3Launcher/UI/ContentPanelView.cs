@@ -708,8 +708,8 @@ namespace Sims3Launcher.UI
                         Utils.DisplayError(Sims3Launcher.Localization.Strings.kError_ProcessCanNotStart);
                         return;
                     }
-                    GameController.GameLaunchResult result1 = (GameController.Instance.LaunchGameMode(path, GameController.GameMode.kInstall));
-                    if (!Utils.HandleGameLaunchResult(result1, GameController.GameMode.kInstall, false, null))
+                    GameController.GameLaunchResult launchResult = GameController.Instance.LaunchGameMode(path, GameController.GameMode.kInstall);
+                    if (!Utils.HandleGameLaunchResult(launchResult, GameController.GameMode.kInstall, false, null))
                     {
                         return;
                     }
