@@ -79,16 +79,16 @@ namespace Sims3Launcher.UI
 
             //set up the ESRB label visibility, visible if en, fr or mx
             bool showESRB = false;
-            int nskSKU = 1;
+            int sku = 1;
 
             // An SKU of 1 depends only on the UI culture. An SKU of 7 also needs country code US,
             // CA or MX, compared case-insensitively. Any other value, or an unparsable one, hides
             // the label.
-            if (int.TryParse(InstallationInfo.SKU, out nskSKU))
+            if (int.TryParse(InstallationInfo.SKU, out sku))
             {
-                if (nskSKU == 1)
+                if (sku == 1)
                     showESRB = IsESRBLabelVisible();
-                else if (nskSKU == 7)
+                else if (sku == 7)
                 {
                     string countryCode = InstallationInfo.CountryCode;
 
