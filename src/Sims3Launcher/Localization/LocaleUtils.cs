@@ -36,7 +36,7 @@ namespace Sims3Launcher.Localization
             {
                 // For example, 1610612736 bytes gives 1.5, shown as "1.50" with the "F" format
                 // using the current culture's default decimal places.
-                float size_in_gigabytes = (float)size / (float)kOneGigabyte;
+                float size_in_gigabytes = (float)size / kOneGigabyte;
                 {
                     return (size_in_gigabytes.ToString("F") + " " + Strings.kFileSizeUnit_Gigabyte);
                 }
@@ -44,7 +44,7 @@ namespace Sims3Launcher.Localization
             else if (size >= kOneMegabyte)
             {
                 // For example, 5242880 bytes gives 5.00 megabytes.
-                float size_in_megabytes = (float)size / (float)kOneMegabyte;
+                float size_in_megabytes = (float)size / kOneMegabyte;
                 {
                     return (size_in_megabytes.ToString("F") + " " + Strings.kFileSizeUnit_Megabyte);
                 }
