@@ -880,7 +880,7 @@ namespace Sims3Launcher
                 {
                     // The folder name comes from config with "Uploaded" as the default. It is
                     // cached after the first read, so config changes made later are ignored.
-                    mUploadedFolder = Path.Combine(ExportsFolder, Config.GetEntry("SimsMedievalLauncher", kUploadedFolderEntry, kDefUploadedFolder));
+                    mUploadedFolder = Path.Combine(ExportsFolder, Config.GetEntry(Constants.kGroupName, kUploadedFolderEntry, kDefUploadedFolder));
                 }
                 return mUploadedFolder;
             }
@@ -1488,13 +1488,13 @@ namespace Sims3Launcher
         {
             // This and GetSavedGamesPath both combine the user data path with the same config
             // entry and default, so they always return the same folder.
-            return Path.Combine(AppManager.Instance.GetUserDataPath(), Config.GetEntry("SimsMedievalLauncher", kInstalledWorldsSubDirKey, kDefInstalledWorldsFolder));
+            return Path.Combine(AppManager.Instance.GetUserDataPath(), Config.GetEntry(Constants.kGroupName, kInstalledWorldsSubDirKey, kDefInstalledWorldsFolder));
         }
 
         // Both methods point to the same folder
         public string GetSavedGamesPath()
         {
-            return Path.Combine(AppManager.Instance.GetUserDataPath(), Config.GetEntry("SimsMedievalLauncher", kInstalledWorldsSubDirKey, kDefInstalledWorldsFolder));
+            return Path.Combine(AppManager.Instance.GetUserDataPath(), Config.GetEntry(Constants.kGroupName, kInstalledWorldsSubDirKey, kDefInstalledWorldsFolder));
         }
 
         /// <summary>

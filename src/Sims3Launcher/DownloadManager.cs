@@ -397,14 +397,14 @@ namespace Sims3Launcher
 
                 // Only the exact value "1" installs the callback. Any other value keeps the
                 // default certificate handling.
-                string allowInvalidCerts = Config.GetEntry("SimsMedievalLauncher", "AcceptAllCerts", "0");
+                string allowInvalidCerts = Config.GetEntry(Constants.kGroupName, "AcceptAllCerts", "0");
                 if ("1".CompareTo(allowInvalidCerts) == 0)
                 {
                     ServicePointManager.ServerCertificateValidationCallback = CertificateValidationHandler;
                 }
 
                 //Web service timeout:
-                mWebServiceTimeout = Config.GetEntryAsInt("SimsMedievalLauncher", "WebServiceTimeout", mWebServiceTimeout, true);
+                mWebServiceTimeout = Config.GetEntryAsInt(Constants.kGroupName, "WebServiceTimeout", mWebServiceTimeout, true);
 
                 mDownloadWorkerThread = new BackgroundWorker();
                 mDownloadWorkerThread.WorkerSupportsCancellation = true;
@@ -421,8 +421,8 @@ namespace Sims3Launcher
                 mUploadWorkerThread.ProgressChanged += new ProgressChangedEventHandler(UploadWorkerProgress);
 
                 //Service setup
-                mServerAddress = Config.GetEntry("SimsMedievalLauncher", "ExchangeServerURL",  string.Empty);
-                mSecureServerAddress = Config.GetEntry("SimsMedievalLauncher", "SecureServerURL", string.Empty);
+                mServerAddress = Config.GetEntry(Constants.kGroupName, "ExchangeServerURL",  string.Empty);
+                mSecureServerAddress = Config.GetEntry(Constants.kGroupName, "SecureServerURL", string.Empty);
                 // Setting Url throws ArgumentException for a malformed endpoint. Init then fails
                 // and leaves the manager uninitialized.
                 try
@@ -448,7 +448,7 @@ namespace Sims3Launcher
                 // The secure service gets its own header, and its CodeVersion comes from config
                 // instead of the codeVer parameter.
                 requestHeader reqHeader2 = new requestHeader();
-                reqHeader2.CodeVersion = Config.GetEntry("SimsMedievalLauncher", "CV55ee5726", string.Empty);
+                reqHeader2.CodeVersion = Config.GetEntry(Constants.kGroupName, "CV55ee5726", string.Empty);
                 reqHeader2.Locale = mLocaleString;
                 reqHeader2.GameVersion = mGameVersion;
                 mSecureExchange.requestHeaderValue = reqHeader2;

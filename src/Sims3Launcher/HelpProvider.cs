@@ -115,7 +115,7 @@ namespace Sims3Launcher
             }
             // The file name is read from the "SimsMedievalLauncher" section, using the panel key
             // as the entry name.
-            string helpPageName = Config.GetEntry("SimsMedievalLauncher", pageName, string.Empty);
+            string helpPageName = Config.GetEntry(Constants.kGroupName, pageName, string.Empty);
             return ((helpPageName != null) && (helpPageName != string.Empty)) ? OpenLocalHTMLPage(helpPageName) : false;
 
         }

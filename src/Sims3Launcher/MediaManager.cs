@@ -377,8 +377,8 @@ namespace Sims3Launcher
 
                     // Processed media moves into a "Converted" subfolder under each media folder.
                     // Its name comes from the launcher's config group, not the video group.
-                    mConvertedVideoFolder = System.IO.Path.Combine(videoFolder, Config.GetEntry("SimsMedievalLauncher", kConvertedFolderEntry, kDefaultConvertedFolder));
-                    mConvertedScreenshotFolder = System.IO.Path.Combine(screenshotFolder, Config.GetEntry("SimsMedievalLauncher", kConvertedFolderEntry, kDefaultConvertedFolder));
+                    mConvertedVideoFolder = System.IO.Path.Combine(videoFolder, Config.GetEntry(Constants.kGroupName, kConvertedFolderEntry, kDefaultConvertedFolder));
+                    mConvertedScreenshotFolder = System.IO.Path.Combine(screenshotFolder, Config.GetEntry(Constants.kGroupName, kConvertedFolderEntry, kDefaultConvertedFolder));
                     // Made now for the watchers, as ContentManager makes the Uploaded folder.
                     Directory.CreateDirectory(mConvertedVideoFolder);
                     Directory.CreateDirectory(mConvertedScreenshotFolder);
