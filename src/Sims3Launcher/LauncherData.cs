@@ -78,7 +78,6 @@ namespace Sims3Launcher
                     mFirstRun = Convert.ToInt32(rootKey.GetValue(kKeyFirstRun, 1));
                     mCCDisabled = Convert.ToInt32(rootKey.GetValue(kKeyCCDisabled, 0));
                     mDiscAuthDrive = Convert.ToString(rootKey.GetValue(kKeyDiscAuthDrive, string.Empty));
-                    rootKey.Close();
                 }
                 else
                 {
